@@ -1,0 +1,27 @@
+using UnityEngine;
+using DG.Tweening;
+
+/// <summary>
+/// Space restarts the tween with id "shake_cam", using the duration from du.
+/// </summary>
+public class test : MonoBehaviour
+{
+
+    private DOTweenAnimation shakeCamEffect;
+    void Start()
+    {
+        shakeCamEffect = GetComponent<DOTweenAnimation>();
+    }
+
+    void Update()
+    {
+        if (Input.GetKeyDown("space"))
+        {
+            shakeCamEffect.duration = du;
+            shakeCamEffect.DORestartById("shake_cam");
+        }
+    }
+
+    public float du = 0.35f;
+    public int vib = 35;
+}
