@@ -154,7 +154,7 @@ public class AlbumButtonController : MonoBehaviour {
 
             }, (async) => {
                 async.allowSceneActivation = true;
-            });
+            }, 0);
         }, 0.95f));
     }
 

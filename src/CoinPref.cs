@@ -14,6 +14,6 @@ public static class CoinPref
 
     public static long getCoin()
     {
-        return 88888888;
+        return PlayerPrefs.HasKey(coinKey) ? FuncStr.parseLong(EncryptString.Decrypt(PlayerPrefs.GetString(coinKey))) : 0;
     }
 }

@@ -148,6 +148,7 @@ public static class SceneSwitch
         // yet activated.
         while (async.progress < 0.9f)
         {
+            onLoading(async);
             yield return null;
         }
 

@@ -69,20 +69,20 @@ public class SelectSongButtonController : MonoBehaviour {
     public void UpdateView() {
         // These sprites are set by mode first and may be overridden below for unplayed or locked
         // songs.
-        Background.sprite = ModePref.mode == MODE.Easy ? sptEZ : sptHard;
-        imgRankBG.sprite = ModePref.mode == MODE.Easy ? sptBlueRankBG : sptRedRankBG;
+        Background.sprite = ModePref.mode == ModePref.Mode.Easy ? sptEZ : sptHard;
+        imgRankBG.sprite = ModePref.mode == ModePref.Mode.Easy ? sptBlueRankBG : sptRedRankBG;
 
         DanceTree.Song Song = SongList.danceTree.Albums[SelectSongController.AlbumID].Songs[SongID];
 
-        DanceTree.Song.SongRank rank = ModePref.mode == MODE.Easy ? Song.EasyRank : Song.HardRank;
+        DanceTree.Song.SongRank rank = ModePref.mode == ModePref.Mode.Easy ? Song.EasyRank : Song.HardRank;
 
         RankedSong.gameObject.SetActive(false);
         BlankSong.gameObject.SetActive(false);
         imgLockedMask.gameObject.SetActive(false);
 
         if (Song.status == DanceTree.Song.SongStatus.Available) {
-            // Rank E is displayed as the blank, unplayed state with no rank badge.
-            if (rank == DanceTree.Song.SongRank.E) {
+            // Rank None is displayed as the blank, unplayed state with no rank badge.
+            if (rank == DanceTree.Song.SongRank.None) {
                 BlankSong.gameObject.SetActive(true);
                 Background.sprite = sptPlayed;
 
@@ -113,7 +113,7 @@ public class SelectSongButtonController : MonoBehaviour {
 
         
         
-        RateText.text = (ModePref.mode == MODE.Easy ? Song.EasyRate : Song.HardRate).ToString();
+        RateText.text = (ModePref.mode == ModePref.Mode.Easy ? Song.EasyRate : Song.HardRate).ToString();
     }
 
     public void SetName(string name) {

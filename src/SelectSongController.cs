@@ -169,7 +169,7 @@ public class SelectSongController : MonoBehaviour {
 
             }, (async) => {
                 async.allowSceneActivation = true;
-            });
+            }, 0);
         }, 0.95f));
     }
 

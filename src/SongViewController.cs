@@ -263,7 +263,7 @@ public class SongViewController : MonoBehaviour
 
                             if (LoadingController != null)
                                 LoadingController.HideBackground();
-                            SelectSongController.i.BackgroundMusic.StopMusic(fadingTime: 0.5f);
+                            SelectSongController.i.BackgroundMusic.StopMusic(Duration: 0.5f);
                             StartCoroutine(FuncGO.delayCoroutine(() =>
                             {
                                 // Replaces any earlier handler, then adds a one-shot one that

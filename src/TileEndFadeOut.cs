@@ -1,6 +1,5 @@
 using DG.Tweening;
 using UnityEngine;
-using VoxelBusters.Utility;
 
 /// <summary>
 /// Fades a tile's image out and then deactivates the tile. Deactivating comes last so the fade

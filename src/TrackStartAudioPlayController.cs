@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameBase;
 public class TrackStartAudioPlayController : MonoBehaviour {
 	public TrackPlayController main;
     float calibrate = 0.1f;

@@ -21,7 +21,7 @@ public class TutorialTileGuideController : TrackPlayChild
 						Show();
 				});
 
-			if (TargetTile.TileState >= TileController.State.FootPrint)
+			if (TargetTile.TileState >= TileController.State.Footprint)
 			{
 				gameObject.SetActive(false);
 			}

@@ -1,0 +1,31 @@
+// Stand-in for the E7 Native Audio plug-in (device audio, not available here): keeps what is loaded and played; no sound output.
+namespace E7.Native
+{
+    public static class NativeAudio
+    {
+        public class InitializationOptions
+        {
+            public int androidAudioTrackCount = 3;
+        }
+
+        public static bool Initialized { get; private set; }
+        public static void Initialize(InitializationOptions options) { Initialized = true; }
+        public static NativeAudioPointer Load(string audioPath) => new NativeAudioPointer { AudioPath = audioPath };
+    }
+
+    public class NativeAudioPointer
+    {
+        public string AudioPath;
+        public bool Prepared, Unloaded;
+        public void Prepare() { Prepared = true; }
+        public NativeAudioController Play() => new NativeAudioController { Pointer = this, Playing = !Unloaded };
+        public void Unload() { Unloaded = true; Prepared = false; }
+    }
+
+    public class NativeAudioController
+    {
+        public NativeAudioPointer Pointer;
+        public bool Playing;
+        public float Volume = 1;
+    }
+}

@@ -1,0 +1,137 @@
+// Stand-in for the Spine runtime (Spine.Unity plug-in, not available here): keeps the animations set on each track; nothing is drawn.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Spine
+{
+    [Serializable]
+    public class Animation
+    {
+        public string name;
+        public float duration;
+    }
+
+    [Serializable]
+    public class SkeletonData
+    {
+        public List<Animation> animations = new List<Animation>();
+        public Animation FindAnimation(string name) => animations.Find(a => a.name == name);
+    }
+
+    public class TrackEntry
+    {
+        public int TrackIndex;
+        public Animation Animation;
+        public bool Loop;
+        public float Delay;
+        public float TrackTime;
+        public TrackEntry Next;
+    }
+
+    public class AnimationState
+    {
+        internal object owner;
+        internal SkeletonData data;
+        readonly List<TrackEntry> tracks = new List<TrackEntry>();
+        public float TimeScale = 1;
+
+        internal static AnimationState Of(ref AnimationState state, object owner, Spine.Unity.SkeletonDataAsset asset)
+        {
+            if (state == null || !ReferenceEquals(state.owner, owner))
+                state = new AnimationState { owner = owner, data = asset != null ? asset.GetSkeletonData(true) : null };
+            return state;
+        }
+
+        public TrackEntry GetCurrent(int trackIndex) => trackIndex < tracks.Count ? tracks[trackIndex] : null;
+
+        TrackEntry Entry(int track, string name, bool loop, float delay) => new TrackEntry
+        {
+            TrackIndex = track, Loop = loop, Delay = delay,
+            Animation = data?.FindAnimation(name) ?? new Animation { name = name }
+        };
+
+        void SetCurrent(int track, TrackEntry e)
+        {
+            while (tracks.Count <= track) tracks.Add(null);
+            tracks[track] = e;
+        }
+
+        public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
+        {
+            TrackEntry e = Entry(trackIndex, animationName, loop, 0);
+            SetCurrent(trackIndex, e);
+            return e;
+        }
+
+        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
+        {
+            TrackEntry e = Entry(trackIndex, animationName, loop, delay), last = GetCurrent(trackIndex);
+            if (last == null) { SetCurrent(trackIndex, e); return e; }
+            while (last.Next != null) last = last.Next;
+            if (delay <= 0) e.Delay = Math.Max(0, last.Animation.duration + delay);
+            last.Next = e;
+            return e;
+        }
+
+        public void SetEmptyAnimations(float mixDuration)
+        {
+            for (int i = 0; i < tracks.Count; i++)
+                if (tracks[i] != null) SetCurrent(i, Entry(i, "<empty>", false, 0));
+        }
+
+        public void ClearTracks() { tracks.Clear(); }
+
+        public void Update(float delta)
+        {
+            for (int i = 0; i < tracks.Count; i++)
+            {
+                TrackEntry e = tracks[i];
+                if (e == null) continue;
+                e.TrackTime += delta * TimeScale;
+                if (e.Next != null && e.TrackTime >= e.Next.Delay) { e.Next.TrackTime = e.TrackTime - e.Next.Delay; tracks[i] = e.Next; }
+            }
+        }
+    }
+}
+
+namespace Spine.Unity
+{
+    public class SkeletonDataAsset : UnityEngine.Object
+    {
+        public SkeletonData skeletonData;
+        public SkeletonData GetSkeletonData(bool quiet) => skeletonData ??= new SkeletonData();
+    }
+
+    public class SkeletonGraphic : MonoBehaviour
+    {
+        public SkeletonDataAsset skeletonDataAsset;
+        [NonSerialized] Spine.AnimationState state;
+
+        public Spine.AnimationState AnimationState
+        {
+            get { return Spine.AnimationState.Of(ref state, this, skeletonDataAsset); }
+        }
+
+        void Update() { if (state != null && ReferenceEquals(state.owner, this)) state.Update(Time.deltaTime); }
+    }
+
+    public class SkeletonAnimation : MonoBehaviour
+    {
+        public SkeletonDataAsset skeletonDataAsset;
+        [NonSerialized] Spine.AnimationState state;
+
+        public Spine.AnimationState AnimationState
+        {
+            get { return Spine.AnimationState.Of(ref state, this, skeletonDataAsset); }
+        }
+
+        void Update() { if (state != null && ReferenceEquals(state.owner, this)) state.Update(Time.deltaTime); }
+    }
+
+    public class BoneFollowerGraphic : MonoBehaviour
+    {
+        public string boneName;
+        public bool SetBone(string name) { boneName = name; return true; }
+    }
+}

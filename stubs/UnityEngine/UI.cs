@@ -1,0 +1,71 @@
+// Stand-in for UnityEngine.UI (Unity engine is not available here): UI components keep the values set on them; nothing is drawn.
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+    public class Canvas : Behaviour
+    {
+        public string sortingLayerName = "Default";
+        public int sortingOrder;
+        public Camera worldCamera;
+    }
+
+    public class CanvasGroup : Behaviour
+    {
+        public float alpha = 1;
+        public bool interactable = true;
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : MonoBehaviour
+    {
+        Color m_Color = Color.white;
+        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
+        public virtual void SetAllDirty() { }
+    }
+
+    public class MaskableGraphic : Graphic { }
+
+    public class Text : MaskableGraphic
+    {
+        string m_Text = "";
+        public virtual string text { get { return m_Text; } set { m_Text = value; } }
+    }
+
+    public class Image : MaskableGraphic
+    {
+        Sprite m_Sprite;
+        float m_FillAmount = 1;
+        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+        public void SetNativeSize() { }
+    }
+
+    public class Selectable : MonoBehaviour
+    {
+        bool m_Interactable = true;
+        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+    }
+
+    public class ScrollRect : MonoBehaviour
+    {
+        RectTransform m_Content;
+        Vector2 m_Normalized = new Vector2(0, 1);
+        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
+        public Vector2 normalizedPosition { get { return m_Normalized; } set { m_Normalized = value; } }
+        public float verticalNormalizedPosition { get { return m_Normalized.y; } set { m_Normalized.y = value; } }
+    }
+
+    public abstract class LayoutGroup : MonoBehaviour { }
+    public class HorizontalLayoutGroup : LayoutGroup { }
+    public class ContentSizeFitter : MonoBehaviour { }
+}
