@@ -12,7 +12,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        CultureInfo.DefaultThreadCulture = CultureInfo.InvariantCulture;
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         for (int i = 0; i < args.Length; i++)
         {
@@ -21,7 +21,8 @@ public static class Program
             else if (args[i] == "--edit") EngineHost.EditMode = true;
             else { Console.Error.WriteLine("usage: Host [--data DIR] [--songs URL] [--edit]"); return 2; }
         }
-        if (EngineHost.DataPath != null) Directory.CreateDirectory(EngineHost.DataPath);
+        string res = Path.Combine(AppContext.BaseDirectory, "src", "Resources");
+        if (!Directory.Exists(EngineHost.ResourcesPath) && Directory.Exists(res)) EngineHost.ResourcesPath = res;
         Scenes.Start();
         var commands = new Commands();
         string line;

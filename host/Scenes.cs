@@ -38,6 +38,7 @@ public static class Scenes
         Register();
         SetSongServer();
         SceneManager.LoadScene("Start Scene");
+        EngineHost.Step();
     }
 
     // --- helpers ---
@@ -205,6 +206,7 @@ public static class Scenes
         var a = Add<AlbumButtonAnimationController>(name, parent);
         a.anim = a.gameObject.AddComponent<Animator>();
         a.SpineAnimations = new[] { Add<SkeletonGraphic>("Spine", a.transform) };
+        a.SpineAnimations[0].skeletonDataAsset = new SkeletonDataAsset();
         if (label != null) Label("State", a.transform, label);
         return a;
     }
@@ -417,6 +419,7 @@ public static class Scenes
         g.TimeCountView.Top = Rect("Top", g.TimeCountView.transform).GetComponent<RectTransform>();
         g.ScoreCount = Add<ScoreCountController>("Score", ui);
         g.ScoreCount.text = Many<Text>("Digit", g.ScoreCount.transform, 7);
+        foreach (var d in g.ScoreCount.text) d.gameObject.AddComponent<Animator>();
         g.PerfectCount = PerfectCount(ui);
         CountView(ui, out g.StartCount, out g.SubbeatCount);
         g.PauseUI = Add<PauseUIController>("Pause", ui, false);

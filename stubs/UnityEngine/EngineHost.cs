@@ -78,6 +78,8 @@ namespace UnityEngine
             SceneLoader.ops.Clear(); SceneLoader.requests.Clear();
             Resources.ClearCache();
             Input.Clear();
+            AssetBundle.UnloadAllAssetBundles(false);
+            Random.InitState(0);
             Init();
             PlayerPrefs.Reload();
         }
