@@ -21,8 +21,6 @@ public static class Program
             else if (args[i] == "--edit") EngineHost.EditMode = true;
             else { Console.Error.WriteLine("usage: Host [--data DIR] [--songs URL] [--edit]"); return 2; }
         }
-        string res = Path.Combine(AppContext.BaseDirectory, "src", "Resources");
-        if (!Directory.Exists(EngineHost.ResourcesPath) && Directory.Exists(res)) EngineHost.ResourcesPath = res;
         Scenes.Start();
         var commands = new Commands();
         string line;
@@ -97,7 +95,13 @@ public class Commands
             Console.WriteLine(m.ReturnType == typeof(void) ? "called " + words[0] : words[0] + " = " + Show(result));
             return;
         }
-        Console.WriteLine("no method " + words[0] + " taking " + args.Length + " argument(s)");
+        var member = args.Length == 0 ? (MemberInfo)type.GetField(name) ?? type.GetProperty(name) : null;
+        if (member == null) { Console.WriteLine("no method " + words[0] + " taking " + args.Length + " argument(s)"); return; }
+        var inst = Instances(type);
+        bool isStatic = (member as FieldInfo)?.IsStatic ?? ((PropertyInfo)member).GetMethod.IsStatic;
+        if (!isStatic && index >= inst.Count) { Console.WriteLine("no instance of " + typeName); return; }
+        object owner = isStatic ? null : inst[index];
+        Console.WriteLine(words[0] + " = " + Show(member is FieldInfo fi ? fi.GetValue(owner) : ((PropertyInfo)member).GetValue(owner)));
     }
 
     // "Type.field value": sets a serialized field on every instance now and on later ones (the inspector), then OnValidate.
@@ -135,21 +139,9 @@ public class Commands
     void Add(string rest)
     {
         var names = Split(rest);
-        var go = new GameObject(names[0]);
-        var added = names.Select(n => go.AddComponent(FindType(n))).ToList();
-        foreach (var c in added)
-            for (Type t = c.GetType(); t != null && t.Namespace == null; t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
-                    if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.GetValue(c) == null && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
-                        f.SetValue(c, go.GetComponent(f.FieldType) ?? Child(go, f.Name).AddComponent(f.FieldType));
+        var go = new GameObject(names[names.Length - 1]);
+        foreach (var n in names) go.AddComponent(FindType(n));
         Console.WriteLine("added " + Path(go.transform) + " with " + string.Join(", ", names));
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent.transform, false);
-        return go;
     }
 
     void Screen()

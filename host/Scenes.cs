@@ -42,21 +42,15 @@ public static class Scenes
     }
 
     // --- helpers ---
-    static GameObject Go(string name, Transform parent = null, bool active = true)
+    static GameObject Go(string name, Transform parent = null, bool active = true, bool rect = false)
     {
-        var go = new GameObject(name);
+        var go = rect ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
         if (parent != null) go.transform.SetParent(parent, false);
         if (!active) go.SetActive(false);
         return go;
     }
 
-    static GameObject Rect(string name, Transform parent = null, bool active = true)
-    {
-        var go = new GameObject(name, typeof(RectTransform));
-        if (parent != null) go.transform.SetParent(parent, false);
-        if (!active) go.SetActive(false);
-        return go;
-    }
+    static GameObject Rect(string name, Transform parent = null) { return Go(name, parent, true, true); }
 
     static T Add<T>(string name, Transform parent = null, bool active = true) where T : Component { return Go(name, parent, active).AddComponent<T>(); }
 
@@ -155,9 +149,10 @@ public static class Scenes
         level.CircleBottom = Add<Image>("Circle Bottom", level.transform);
     }
 
-    static Transform Popup(Transform parent, out Popup popup)
+    // A popup view's content sits on a child that the Popup shows and hides (the view's own coroutines keep running).
+    static Transform Popup(Component view, out Popup popup, bool shown = true)
     {
-        popup = Add<Popup>("Popup", parent, false);
+        popup = Add<Popup>("Popup", view.transform, shown);
         return popup.transform;
     }
 
@@ -230,7 +225,8 @@ public static class Scenes
         c.BackgroundMusic.SongPrefab.audioSource = c.BackgroundMusic.SongPrefab.gameObject.AddComponent<AudioSource>();
         var cant = c.CantLoadView = Add<CantLoadSongController>("Cant Load", ui, false);
         cant.Background = cant.gameObject.AddComponent<Image>();
-        cant.Description = Label("Message", Popup(cant.transform, out cant.popup));
+        Label("Title", Popup(cant, out cant.popup), "Can't load the song");
+        cant.Description = Label("Message", cant.popup.transform);
         c.CoverAll = Cover(ui);
         TopBar(ui);
         c.PopupCanvas = Rect("Popups", Canvas("Popup Canvas", 10)).GetComponent<RectTransform>();
@@ -439,7 +435,7 @@ public static class Scenes
     {
         var s = Add<SaveMeController>(name, ui, false);
         s.background = s.gameObject.AddComponent<Image>();
-        var p = Popup(s.transform, out s.popup);
+        var p = Popup(s, out s.popup);
         Label("Message", p, "Continue for a key?");
         s.CountLine = Add<LineRenderer>("Count Line", p);
         s.Trails = new[] { Go("Trail 1", p).transform, Go("Trail 2", p).transform };
@@ -450,7 +446,7 @@ public static class Scenes
     {
         var o = Add<GameOverController>("Game Over", ui, false);
         o.Background = o.gameObject.AddComponent<Image>();
-        var p = Popup(o.transform, out o.popup);
+        var p = Popup(o, out o.popup);
         Label("Title", p, "GAME OVER");
         o.ScoreText = Label("Score", p);
         o.EXPText = Label("EXP", p);
@@ -466,7 +462,7 @@ public static class Scenes
     {
         var c = Add<GameCompleteController>("Game Complete", ui, false);
         c.Background = c.gameObject.AddComponent<Image>();
-        var p = Popup(c.transform, out c.popup);
+        var p = Popup(c, out c.popup);
         Label("Title", p, "COMPLETE");
         foreach (var f in new[] { "SongName", "SongRate", "ScoreText", "RankText", "PerfectText", "ComboText", "GreatText", "BadText", "DiamondText", "RewardDiamondText", "EXPText", "txtRank" })
             Set(c, f, Label(f, p));
@@ -515,7 +511,7 @@ public static class Scenes
         hold.text = Label("Text", hold.transform);
         c.SkipButton = Label("Skip", ui, "", "Skip").transform;
         var congrats = c.CongratulationView = Add<TutorialCongratulationViewController>("Congratulation", ui);
-        Label("Text", Popup(congrats.transform, out congrats.popup), "", "Congratulation");
+        Label("Text", Popup(congrats, out congrats.popup, false), "", "Congratulation");
         c.CoverAll = Cover(ui);
         Tap(ui, c.FlipFireAndIceDown, c.FlipFireAndIceUp);
     }

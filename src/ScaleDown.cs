@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Game over map: the whole track, shrunk to MapSize and centred on this object, which it is moved
-/// under (TrackPlayController clears this object's children on the next init).
+/// Game over map: the whole track, shrunk to MapSize and centred in front of the camera under this
+/// object (TrackPlayController clears this object's children on the next init).
 /// </summary>
 public class ScaleDown : MonoBehaviour
 {
@@ -23,6 +23,7 @@ public class ScaleDown : MonoBehaviour
             tile.gameObject.SetActive(true);
             tile.SetAlpha(1);
             tile.transform.localScale = Vector3.one;
+            tile.transform.Find("View").localScale = Vector3.one;
 
             Vector3 p = tile.transform.localPosition;
             min = new Vector3(Mathf.Min(min.x, p.x), Mathf.Min(min.y, p.y), 0);
@@ -30,6 +31,11 @@ public class ScaleDown : MonoBehaviour
         }
         float scale = MapSize / Mathf.Max(Mathf.Max(max.x - min.x, max.y - min.y), track.TileSize);
         Vector3 center = (min + max) / 2;
+
+        // The camera stops following the play and the map is laid out where it looks.
+        Transform camera = trackPlayController.cameraFollower.transform;
+        trackPlayController.cameraFollower.isUsedNewTarget = false;
+        transform.position = new Vector3(camera.position.x, camera.position.y, transform.position.z);
 
         Transform map = track.transform;
         map.SetParent(transform, true);

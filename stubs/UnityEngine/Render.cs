@@ -29,7 +29,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         bool m_Enabled = true;
-        Material m_Material;
+        Material m_Material = new Material();
         [System.NonSerialized] Renderer m_MaterialOwner;
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public string sortingLayerName = "Default";
