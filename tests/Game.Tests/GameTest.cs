@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Starts the game as the host does (its scene builders and resources, the stand-in clock) on a fresh save.
+public abstract class GameTest : IDisposable
+{
+    protected readonly string Data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest()
+    {
+        Directory.CreateDirectory(Data);
+        EngineHost.DataPath = Data;
+        EngineHost.EditMode = false;
+        EngineHost.Reset();
+        Scenes.SongServer = null;
+        SongList.Init();
+        GameplayController.GameplayCount = 0;
+        GameplayController.ClearPlayInfo();
+    }
+
+    // Loads "Start Scene" like the host; the later scenes follow from the game's own calls.
+    protected static void Start() { Scenes.Start(); }
+
+    protected static void Wait(float seconds) { EngineHost.Run(seconds); }
+
+    protected static void Tap() { EngineHost.SetMouseButton(0, true); EngineHost.Step(); EngineHost.SetMouseButton(0, false); EngineHost.Step(); }
+
+    protected static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+    protected static string ActiveScene { get { return SceneManager.GetActiveScene().name; } }
+
+    // Every active text on screen, as the host's "screen" command lists them.
+    protected static List<string> Texts()
+    {
+        return EngineHost.LoadedScenes.SelectMany(s => s.GetRootGameObjects())
+            .SelectMany(r => r.GetComponentsInChildren<UnityEngine.UI.Text>(false))
+            .Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.text).ToList();
+    }
+
+    public void Dispose()
+    {
+        EngineHost.Reset();
+        try { Directory.Delete(Data, true); } catch (IOException) { }
+    }
+}
