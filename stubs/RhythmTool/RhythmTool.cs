@@ -91,7 +91,8 @@ public class RhythmTool : MonoBehaviour
         };
         foreach (var b in bands) { b.data.magnitude = new float[frames]; b.data.flux = new float[frames]; b.data.onsets.Clear(); }
 
-        float[] re = new float[frameSpacing], im = new float[frameSpacing], spec = new float[half], prev = new float[half];
+        double[] re = new double[frameSpacing], im = new double[frameSpacing];
+        float[] spec = new float[half], prev = new float[half];
         float[] hann = new float[frameSpacing];
         for (int i = 0; i < frameSpacing; i++) hann[i] = 0.5f - 0.5f * (float)Math.Cos(2 * Math.PI * i / (frameSpacing - 1));
         for (int f = 0; f < totalFrames; f++)
@@ -104,7 +105,7 @@ public class RhythmTool : MonoBehaviour
                 re[i] = s / channels * hann[i];
                 im[i] = 0;
             }
-            Fft(re, im);
+            AudioSource.FFT(re, im);
             for (int k = 0; k < half; k++) spec[k] = (float)Math.Sqrt(re[k] * re[k] + im[k] * im[k]);
             foreach (var b in bands)
             {
@@ -168,39 +169,6 @@ public class RhythmTool : MonoBehaviour
             for (int i = from; i <= to; i++) if (flux[i] > flux[at] && flux[i] > mean) at = i;
             beats[at] = new Beat(period, bpm, at);
             t = at + period;
-        }
-    }
-
-    static readonly float[] cos = Twiddles(Math.Cos), sin = Twiddles(Math.Sin);
-
-    static float[] Twiddles(Func<double, double> f)
-    {
-        float[] t = new float[frameSpacing / 2];
-        for (int k = 0; k < t.Length; k++) t[k] = (float)f(-2 * Math.PI * k / frameSpacing);
-        return t;
-    }
-
-    static void Fft(float[] re, float[] im)
-    {
-        int n = re.Length;
-        for (int i = 1, j = 0; i < n; i++)
-        {
-            int bit = n >> 1;
-            for (; (j & bit) != 0; bit >>= 1) j ^= bit;
-            j ^= bit;
-            if (i < j) { (re[i], re[j]) = (re[j], re[i]); (im[i], im[j]) = (im[j], im[i]); }
-        }
-        for (int len = 2; len <= n; len <<= 1)
-        {
-            for (int i = 0; i < n; i += len)
-                for (int k = 0; k < len / 2; k++)
-                {
-                    float wr = cos[k * (n / len)], wi = sin[k * (n / len)];
-                    int a = i + k, b = a + len / 2;
-                    float xr = re[b] * wr - im[b] * wi, xi = re[b] * wi + im[b] * wr;
-                    re[b] = re[a] - xr; im[b] = im[a] - xi;
-                    re[a] += xr; im[a] += xi;
-                }
         }
     }
 }

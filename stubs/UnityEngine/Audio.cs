@@ -180,7 +180,7 @@ namespace UnityEngine
         }
 
         // In-place radix-2 FFT; n must be a power of two.
-        static void FFT(double[] re, double[] im)
+        internal static void FFT(double[] re, double[] im)
         {
             int n = re.Length;
             for (int i = 1, j = 0; i < n; i++)
