@@ -276,7 +276,9 @@ public class GameplayController : MonoBehaviour {
 						playingInfo.listTilePassed.Add(PlayController.Track.Tiles[j].transform.Find("View/Image").GetComponent<SpriteRenderer>().sprite);
 					}
 					ScoreCountController.InitScoresValue = new List<FuncScore.Value>();
-					for(int j=0; j<playingInfo.Seek; j++){
+					// One score per tile landed on up to the checkpoint, one per pre-subbeat on tiles that have them.
+					int scoreCount = PlayController.Track.Tiles.Skip(1).Take(playingInfo.Seek).Sum(t => Mathf.Max(1, t.PreSubbeat));
+					for(int j=0; j<scoreCount; j++){
 						ScoreCountController.InitScoresValue.Add(ScoreCount.ScoresValue[j]);
 					}
 
