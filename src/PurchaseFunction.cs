@@ -12,11 +12,13 @@ public static class PurchaseFunction
     }
 
     /// <summary>
-    /// Reports success at once for any album.
+    /// Reports success only once billing reports the album paid.
     /// </summary>
     public static void PurchaseAlbum(DanceTree.Album Album, System.Action<bool> onFinish)
     {
         Debug.Log("Purchase Album " + Album.PurchasePrice);
-        onFinish(true);
+        UnityEngine.Events.UnityEvent onPaid = new UnityEngine.Events.UnityEvent();
+        onPaid.AddListener(() => onFinish(true));
+        Bridge.instance.Buycoins(onPaid, Album.PurchasePrice);
     }
 }

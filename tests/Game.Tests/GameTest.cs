@@ -22,7 +22,9 @@ public abstract class GameTest : IDisposable
         Scenes.SongServer = null;
         SongList.Init();
         GameplayController.GameplayCount = 0;
-        GameplayController.ClearPlayInfo();
+        SelectSongController.AlbumID = 0;
+        GameplayController.playingInfo = new GameplayController.LevelPlayingInfo();
+        ScoreCountController.InitScoresValue = null;
     }
 
     // Loads "Start Scene" like the host; the later scenes follow from the game's own calls.
