@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
         EngineHost.Reset();
         Scenes.SongServer = null;
         SongList.Init();
+        UserLevelList.Levels[0].RewardReceived.value = true;   // as the level table's first build in a process does
         GameplayController.GameplayCount = 0;
         SelectSongController.AlbumID = 0;
         GameplayController.playingInfo = new GameplayController.LevelPlayingInfo();

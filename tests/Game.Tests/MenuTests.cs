@@ -241,7 +241,7 @@ public class MenuTests : GameTest
     {
         UserLevelList.EXP.value = exp;
         Open("Select Song");
-        Find<LevelUpPopupController>().Close();
+        if (unlocked) Find<LevelUpPopupController>().Close();   // reaching level 2 pays its reward first
         Wait(1.5f);
         Assert.Equal(unlocked, Song(2).status == DanceTree.Song.SongStatus.Available);
         Assert.Equal(!unlocked, Shown(Rows()[2].imgLockedMask));
