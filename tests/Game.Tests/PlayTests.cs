@@ -117,6 +117,19 @@ public class PlayTests : GameTest
     }
 
     [Fact]
+    public void SaveMeCarriesOverEveryPreSubbeatScoreBeforeTheCheckpoint()
+    {
+        var g = Play(1, auto: true, hard: true); // Worth A Try, hard: tile 5 has two pre-subbeats, tile 6 is a checkpoint
+        Until(() => g.PlayController.FireAndIce.Tile.Index == 7);
+        Find<FireAndIceAutomaticPlay>().StopAllCoroutines(); // no more taps: the ball overshoots tile 8
+        Until(() => Texts().Contains("Continue for a key?"));
+        Find<SaveMeController>().SaveMe();
+        g = ToGameplay(auto: true);
+        Until(() => g._DoneGame);
+        Assert.Equal(g.PlayController.Track.ScoreParameterCount, g.ScoreCount.Perfect);
+    }
+
+    [Fact]
     public void GameOverShowsScoreSavesBestsAndReplaysForAKey()
     {
         var g = Play();
