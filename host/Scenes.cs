@@ -313,6 +313,7 @@ public static class Scenes
         tp.tutorialSceneController = None<TutorialSceneController>();
         var fire = tp.FireAndIce = Add<FireAndIceController>("Fire And Ice", t);
         fire.ClapAudio = fire.gameObject.AddComponent<AudioSource>();
+        fire.ClapAudio.clip = Resources.Load<AudioClip>("clap");
         fire.FailAnimation = Add<Animator>("Fail Animation", fire.transform);
         fire.FailAnimation.enabled = false;
         tp.TrackMusicPlayer = Add<TrackMusicPlayer>("Music", t);

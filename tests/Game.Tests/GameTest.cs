@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -15,6 +16,7 @@ public abstract class GameTest : IDisposable
 
     protected GameTest()
     {
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;   // as the host runs
         Directory.CreateDirectory(Data);
         EngineHost.DataPath = Data;
         EngineHost.EditMode = false;
