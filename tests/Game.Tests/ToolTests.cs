@@ -252,6 +252,14 @@ public class ToolTests : GameTest
         Assert.Equal(19, PlayLifePref.GetFullKey());
         Wait(0.1f);
         Assert.Contains("Electric Vibes", Texts());
+
+        // The next play loads the saved file, with no server.
+        SceneManager.LoadScene("Select Song");
+        Wait(0.1f);
+        UnityEngine.Object.FindObjectsOfType<SelectSongButtonController>().First(b => b.SongID == 6).ButtonClicked();
+        Find<SongViewController>().PlayButton(false);
+        WaitUntil(() => ActiveScene == "Gameplay");
+        Assert.Equal("Gameplay", ActiveScene);
     }
 
     [Theory]
