@@ -232,11 +232,6 @@ public class Commands
         if (t == typeof(string)) return s;
         if (t == typeof(bool)) return s == "1" || bool.Parse(s);
         if (t.IsEnum) return Enum.Parse(t, s, true);
-        if (t == typeof(Vector2) || t == typeof(Vector3))
-        {
-            var f = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
-            return t == typeof(Vector2) ? (object)new Vector2(f[0], f[1]) : new Vector3(f[0], f[1], f.Length > 2 ? f[2] : 0);
-        }
         if (typeof(UnityEngine.Object).IsAssignableFrom(t))
         {
             if (s == "null") return null;
@@ -244,7 +239,7 @@ public class Commands
             if (go != null) return t == typeof(GameObject) ? go : (object)go.GetComponent(t);
             return Resources.Load(s, t);
         }
-        if (t.IsPrimitive || t == typeof(decimal)) return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+        if (t.IsPrimitive) return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
         throw new Exception("can't read " + t.Name);
     }
 

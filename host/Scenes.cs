@@ -1,7 +1,6 @@
 // Scene builders: stand in for the scene files that are not written. Each makes a scene's root controllers plus what the
 // code needs beyond the blank serialized references the engine fills (child names it finds, tags, array entries,
 // templates it clones, field values, a main camera).
-using System;
 using System.Linq;
 using System.Reflection;
 using Spine.Unity;
@@ -14,7 +13,9 @@ public static class Scenes
 {
     public static string SongServer;
 
-    public static void Register()
+    // Registers the scene builders, sets the song server (without one, downloads fail: no address to try) and loads
+    // the first scene.
+    public static void Start()
     {
         EngineHost.RegisterScene("Start Scene", StartScene);
         EngineHost.RegisterScene("Select Album", SelectAlbum);
@@ -25,18 +26,7 @@ public static class Scenes
         EngineHost.RegisterScene("Setting", Setting);
         EngineHost.RegisterScene("Calibrate", Calibrate);
         EngineHost.RegisterScene("Calibrate Tool", CalibrateTool);
-    }
-
-    // The song server address is a setting: without one, downloads fail (no address to try).
-    public static void SetSongServer()
-    {
         SongList.danceTree.CloudFile = SongServer == null ? new string[0] : new[] { SongServer.EndsWith("/") ? SongServer : SongServer + "/" };
-    }
-
-    public static void Start()
-    {
-        Register();
-        SetSongServer();
         SceneManager.LoadScene("Start Scene");
         EngineHost.Step();
     }
@@ -334,7 +324,7 @@ public static class Scenes
     }
 
     // Count-in numbers and the sub-beat number share one count view.
-    static NumberCountViewController CountView(Transform parent, out StartCountController start, out SubbeatUIViewController subbeat)
+    static void CountView(Transform parent, out StartCountController start, out SubbeatUIViewController subbeat)
     {
         var view = Add<NumberCountViewController>("Count", parent);
         start = Add<StartCountController>("Start Count", view.transform);
@@ -343,7 +333,6 @@ public static class Scenes
         start.DancePrefab = CountNumber("Dance", start.transform);
         subbeat = Add<SubbeatUIViewController>("Subbeat", view.transform);
         subbeat.Number = Label("Number", subbeat.transform);
-        return view;
     }
 
     static StartCountNumberController CountNumber(string name, Transform parent)

@@ -18,7 +18,7 @@ public class FireAndIceController : MonoBehaviour
     public int CountFrom = 5;
     // How long before the tile ahead of a jump the tutorial pauses for its hold guide.
     public float CountTime = 0.05f;
-    public float PrepairDuration = 0.5f;
+    const float PrepairDuration = 0.5f;
     public UnityEvent onFinishTrack = new UnityEvent();
 
     [NonSerialized] public bool isClap = true;
@@ -107,10 +107,9 @@ public class FireAndIceController : MonoBehaviour
         RotateAngle = TorqueSpeed * (late - Tile.TileDuration);
 
         // The radius moves to the distance of the following tile by the next contact (jumps).
-        float radius = TorqueRadius;
         if (SwitchAction != null)
             Destroy(SwitchAction);
-        SwitchAction = TweenAction.addTweenAction(gameObject, (float value) => TorqueRadius = value, new Vector2(radius, SetPivot()), Mathf.Abs(RotateAngle / TorqueSpeed), TorqueSwitchCurve);
+        SwitchAction = TweenAction.addTweenAction(gameObject, (float value) => TorqueRadius = value, new Vector2(TorqueRadius, SetPivot()), Mathf.Abs(RotateAngle / TorqueSpeed), TorqueSwitchCurve);
         UpdateView();
 
         if (Tile.getTile(1) == null)

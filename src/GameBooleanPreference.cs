@@ -10,33 +10,19 @@ public class GameBooleanPreference
 	{
 		get
 		{
-			return getValue();
+			return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetInt(key) != 0 : defaultValue;
 		}
 		set
 		{
-			setValue(value);
+			// Kept as an int (1 or 0) since PlayerPrefs has no bool type.
+			PlayerPrefs.SetInt(key, value ? 1 : 0);
+			PlayerPrefs.Save();
 		}
 	}
 
-	public GameBooleanPreference(string key, bool defaultValue = false)
+	public GameBooleanPreference(string key, bool defaultValue)
 	{
 		this.key = key;
 		this.defaultValue = defaultValue;
-	}
-
-	public bool getValue()
-	{
-		if (!PlayerPrefs.HasKey(key))
-		{
-			return defaultValue;
-		}
-		return PlayerPrefs.GetInt(key) != 0;
-	}
-
-	public void setValue(bool value)
-	{
-		// Kept as an int (1 or 0) since PlayerPrefs has no bool type.
-		PlayerPrefs.SetInt(key, value ? 1 : 0);
-		PlayerPrefs.Save();
 	}
 }

@@ -10,32 +10,18 @@ public class GameFloatPreference
 	{
 		get
 		{
-			return getValue();
+			return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetFloat(key) : defaultValue;
 		}
 		set
 		{
-			setValue(value);
+			PlayerPrefs.SetFloat(key, value);
+			PlayerPrefs.Save();
 		}
 	}
 
-	public GameFloatPreference(string key, float defaultValue = 0f)
+	public GameFloatPreference(string key, float defaultValue)
 	{
 		this.key = key;
 		this.defaultValue = defaultValue;
-	}
-
-	public float getValue()
-	{
-		if (!PlayerPrefs.HasKey(key))
-		{
-			return defaultValue;
-		}
-		return PlayerPrefs.GetFloat(key);
-	}
-
-	public void setValue(float value)
-	{
-		PlayerPrefs.SetFloat(key, value);
-		PlayerPrefs.Save();
 	}
 }

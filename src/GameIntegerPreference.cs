@@ -10,32 +10,18 @@ public class GameIntegerPreference
 	{
 		get
 		{
-			return getValue();
+			return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetInt(key) : defaultValue;
 		}
 		set
 		{
-			setValue(value);
+			PlayerPrefs.SetInt(key, value);
+			PlayerPrefs.Save();
 		}
 	}
 
-	public GameIntegerPreference(string key, int defaultValue = 0)
+	public GameIntegerPreference(string key, int defaultValue)
 	{
 		this.key = key;
 		this.defaultValue = defaultValue;
-	}
-
-	public int getValue()
-	{
-		if (!PlayerPrefs.HasKey(key))
-		{
-			return defaultValue;
-		}
-		return PlayerPrefs.GetInt(key);
-	}
-
-	public void setValue(int value)
-	{
-		PlayerPrefs.SetInt(key, value);
-		PlayerPrefs.Save();
 	}
 }

@@ -10,32 +10,18 @@ public class GameStringPreference
 	{
 		get
 		{
-			return getValue();
+			return PlayerPrefs.HasKey(key) ? PlayerPrefs.GetString(key) : defaultValue;
 		}
 		set
 		{
-			setValue(value);
+			PlayerPrefs.SetString(key, value);
+			PlayerPrefs.Save();
 		}
 	}
 
-	public GameStringPreference(string key, string defaultValue = null)
+	public GameStringPreference(string key, string defaultValue)
 	{
 		this.key = key;
 		this.defaultValue = defaultValue;
-	}
-
-	public string getValue()
-	{
-		if (!PlayerPrefs.HasKey(key))
-		{
-			return defaultValue;
-		}
-		return PlayerPrefs.GetString(key);
-	}
-
-	public void setValue(string value)
-	{
-		PlayerPrefs.SetString(key, value);
-		PlayerPrefs.Save();
 	}
 }

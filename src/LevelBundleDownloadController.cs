@@ -22,7 +22,7 @@ public class LevelBundleDownloadController : MonoBehaviour
     /// <summary>
     /// Seconds of wall-clock time for the whole download.
     /// </summary>
-    public float TimeOut = 30f;
+    const float TimeOut = 30f;
 
     private DanceTree.Song song;
 

@@ -6,7 +6,7 @@ using UnityEngine;
 public class ManualCameraMoveController : MonoBehaviour
 {
     public CameraFollower CameraFollower;
-    public float LugRatio = 0.2f;
+    const float LugRatio = 0.2f;
 
     /// <summary>
     /// force puts the camera on the play's pivot at once; otherwise it glides there at the

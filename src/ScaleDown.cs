@@ -7,8 +7,7 @@ using UnityEngine;
 public class ScaleDown : MonoBehaviour
 {
     public TrackPlayController trackPlayController;
-    public float MapSize = 6f;
-    public float Duration = 0.5f;
+    const float MapSize = 6f, Duration = 0.5f;
 
     public void ShowMap()
     {

@@ -11,9 +11,9 @@ public class SpectrumLiveController : MonoBehaviour
     public class SpectrumView
     {
         public Image[] Bars = new Image[0];
-        public float FallSpeed = 2f;
+        const float FallSpeed = 2f;
         [System.NonSerialized]
-        public float[] Values = new float[0];
+        float[] Values = new float[0];
 
         /// <summary>
         /// Each bar leaps to a random height between 0.3 and 1 unless it is already higher.

@@ -8,7 +8,7 @@ using UnityEngine;
 public class SpectrumValueProcessOrigin : MonoBehaviour
 {
     public int nBand = 8;
-    public float Fading = 5f;
+    const float Fading = 5f;
 
     [NonSerialized]
     public float[] FadingSpectrum;
@@ -38,7 +38,7 @@ public class SpectrumValueProcessOrigin : MonoBehaviour
     protected void Update()
     {
         ReadSpectrum(Samples);
-        // Band b sums the bins from Samples.Length^(b/nBand) up to Samples.Length^((b+1)/nBand),
+        // Band b sums the bins from where band b-1 ended up to Samples.Length^((b+1)/nBand),
         // each at least one bin wide.
         int from = 0;
         for (int b = 0; b < nBand; b++)

@@ -7,7 +7,7 @@ using UnityEngine;
 public class TrackTileGuideCircleController : TrackPlayChild
 {
     public Transform Circle;
-    public float StartScale = 3f;
+    const float StartScale = 3f;
 
     TweenAction CircleAction;
 
@@ -18,9 +18,8 @@ public class TrackTileGuideCircleController : TrackPlayChild
         {
             if (!tile.isShowGuideStep)
                 continue;
-            TileController Tile = tile;
-            Tile.Event.OnPrepair.AddListener(() => Show(Tile));
-            Tile.Event.OnFootPrint.AddListener(Hide);
+            tile.Event.OnPrepair.AddListener(() => Show(tile));
+            tile.Event.OnFootPrint.AddListener(Hide);
         }
     }
 

@@ -6,13 +6,13 @@ namespace DG.Tweening
 {
     public abstract class Tween
     {
-        internal object target, id;
+        internal object target;
         internal float duration, delay, delayLeft, elapsed;
         internal Ease ease = Ease.OutQuad;
-        internal int loops = 1, completedLoops;
+        internal int loops = 1;
         internal LoopType loopType;
         internal bool autoKill = true, isRelative, unscaled, active = true, playing = true, started, complete;
-        internal TweenCallback onComplete, onStart, onUpdate, onKill, onStepComplete;
+        internal TweenCallback onComplete;
 
         internal float FullDuration { get { return loops < 0 ? float.PositiveInfinity : duration * loops; } }
 
@@ -28,18 +28,14 @@ namespace DG.Tweening
 
         internal void Goto(float t, bool fire)
         {
-            if (!started) { started = true; Startup(); if (fire) onStart?.Invoke(); }
+            if (!started) { started = true; Startup(); }
             float full = FullDuration;
             elapsed = Math.Max(0, Math.Min(t, full));
             int loop = duration > 0 ? (int)(elapsed / duration) : Math.Max(loops, 1);
             float p = duration > 0 ? elapsed / duration - loop : 1;
             if (loops >= 0 && loop >= loops) { loop = loops - 1; p = 1; }
             Apply(loopType == LoopType.Yoyo && loop % 2 == 1 ? 1 - p : p, loop);
-            int done = elapsed >= full ? loops : loop;
-            if (done < completedLoops || !fire) completedLoops = done;
             if (!fire) { complete = elapsed >= full; return; }
-            onUpdate?.Invoke();
-            while (completedLoops < done) { completedLoops++; onStepComplete?.Invoke(); }
             if (elapsed < full) { complete = false; return; }
             if (complete) return;
             complete = true;
@@ -62,7 +58,6 @@ namespace DG.Tweening
             if (!active) return;
             active = false;
             playing = false;
-            onKill?.Invoke();
         }
     }
 
@@ -75,11 +70,8 @@ namespace DG.Tweening
     {
         public static void Play(this Tween t) { if (t.active) t.playing = true; }
         public static void Pause(this Tween t) { t.playing = false; }
-        public static void Rewind(this Tween t) { if (t.active) t.DoRewind(); }
         public static void Restart(this Tween t) { if (!t.active) return; t.DoRewind(); t.playing = true; }
         public static void Complete(this Tween t) { if (t.active && t.loops >= 0) t.Goto(t.FullDuration, true); }
-        public static bool IsActive(this Tween t) { return t != null && t.active; }
-        public static bool IsPlaying(this Tween t) { return t.active && t.playing; }
     }
 
     public static class TweenSettingsExtensions
@@ -89,13 +81,8 @@ namespace DG.Tweening
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = t.delayLeft = delay; return t; }
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { t.isRelative = isRelative; return t; }
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
-        public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.unscaled = isIndependentUpdate; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { t.onStart = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { t.onStepComplete = action; return t; }
         public static T From<T>(this T t, bool isRelative = false) where T : Tweener { t.SetFrom(isRelative); return t; }
     }
 }
@@ -142,5 +129,4 @@ namespace DG.Tweening.Plugins.Options
 {
     public struct FloatOptions { }
     public struct VectorOptions { }
-    public struct ColorOptions { }
 }

@@ -26,6 +26,5 @@ namespace E7.Native
     {
         public NativeAudioPointer Pointer;
         public bool Playing;
-        public float Volume = 1;
     }
 }

@@ -103,7 +103,8 @@ namespace Spine.Unity
         public SkeletonData GetSkeletonData(bool quiet) => skeletonData ??= new SkeletonData();
     }
 
-    public class SkeletonGraphic : MonoBehaviour
+    // What SkeletonGraphic and SkeletonAnimation share here.
+    public abstract class SkeletonComponent : MonoBehaviour
     {
         public SkeletonDataAsset skeletonDataAsset;
         [NonSerialized] Spine.AnimationState state;
@@ -116,18 +117,8 @@ namespace Spine.Unity
         void Update() { if (state != null && ReferenceEquals(state.owner, this)) state.Update(Time.deltaTime); }
     }
 
-    public class SkeletonAnimation : MonoBehaviour
-    {
-        public SkeletonDataAsset skeletonDataAsset;
-        [NonSerialized] Spine.AnimationState state;
-
-        public Spine.AnimationState AnimationState
-        {
-            get { return Spine.AnimationState.Of(ref state, this, skeletonDataAsset); }
-        }
-
-        void Update() { if (state != null && ReferenceEquals(state.owner, this)) state.Update(Time.deltaTime); }
-    }
+    public class SkeletonGraphic : SkeletonComponent { }
+    public class SkeletonAnimation : SkeletonComponent { }
 
     public class BoneFollowerGraphic : MonoBehaviour
     {

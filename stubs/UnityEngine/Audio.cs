@@ -4,12 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
-
-    public static class AudioSettings
-    {
-        public static double dspTime { get { return Time.unscaledTime; } }
-    }
+    public enum FFTWindow { BlackmanHarris }
 
     public class AudioClip : Object
     {
@@ -43,12 +38,6 @@ namespace UnityEngine
             return true;
         }
 
-        public bool SetData(float[] data, int offsetSamples)
-        {
-            int start = offsetSamples * m_Channels;
-            Array.Copy(data, 0, this.data, start, Math.Min(data.Length, this.data.Length - start));
-            return true;
-        }
 
         // Reads a RIFF .wav (PCM 8/16/24/32-bit or 32/64-bit float) into interleaved float samples.
         public static AudioClip LoadWav(string filePath)
@@ -95,7 +84,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1, pitch = 1;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop, mute;
         bool m_Playing, m_Paused;
         float m_Time, m_Delay, m_Clock, m_OneShotEnd;
 
@@ -118,11 +107,6 @@ namespace UnityEngine
 
         public bool isPlaying { get { Sync(); return (m_Playing && !m_Paused) || Time.unscaledTime < m_OneShotEnd; } }
         public float time { get { Sync(); return m_Time; } set { Sync(); m_Time = Math.Max(0, value); } }
-        public int timeSamples
-        {
-            get { return clip == null ? 0 : (int)(time * clip.frequency); }
-            set { time = clip == null ? 0 : (float)value / clip.frequency; }
-        }
 
         public void Play() { PlayDelayed(0); }
         public void Play(ulong delay) { PlayDelayed(delay / 44100f); }
@@ -132,7 +116,6 @@ namespace UnityEngine
             Sync();
             m_Playing = true; m_Paused = false; m_Delay = Math.Max(0, delay);
         }
-        public void PlayScheduled(double time) { PlayDelayed((float)(time - AudioSettings.dspTime)); }
         public void PlayOneShot(AudioClip clip, float volumeScale = 1)
         {
             if (clip != null) m_OneShotEnd = Math.Max(m_OneShotEnd, Time.unscaledTime + clip.length / Math.Abs(pitch));
@@ -160,23 +143,15 @@ namespace UnityEngine
             float[] x = new float[n];
             GetOutputData(x, channel);
             double[] re = new double[n], im = new double[n];
-            for (int i = 0; i < n; i++) re[i] = x[i] * Window(window, i, n);
+            for (int i = 0; i < n; i++) re[i] = x[i] * BlackmanHarris(i, n);
             FFT(re, im);
             for (int k = 0; k < samples.Length; k++) samples[k] = (float)(Math.Sqrt(re[k] * re[k] + im[k] * im[k]) / samples.Length);
         }
 
-        static double Window(FFTWindow w, int i, int n)
+        static double BlackmanHarris(int i, int n)
         {
             double t = 2 * Math.PI * i / (n - 1);
-            switch (w)
-            {
-                case FFTWindow.Triangle: return 1 - Math.Abs((i - (n - 1) / 2.0) / ((n - 1) / 2.0));
-                case FFTWindow.Hamming: return 0.54 - 0.46 * Math.Cos(t);
-                case FFTWindow.Hanning: return 0.5 - 0.5 * Math.Cos(t);
-                case FFTWindow.Blackman: return 0.42 - 0.5 * Math.Cos(t) + 0.08 * Math.Cos(2 * t);
-                case FFTWindow.BlackmanHarris: return 0.35875 - 0.48829 * Math.Cos(t) + 0.14128 * Math.Cos(2 * t) - 0.01168 * Math.Cos(3 * t);
-                default: return 1;
-            }
+            return 0.35875 - 0.48829 * Math.Cos(t) + 0.14128 * Math.Cos(2 * t) - 0.01168 * Math.Cos(3 * t);
         }
 
         // In-place radix-2 FFT; n must be a power of two.

@@ -25,7 +25,6 @@ namespace UnityEngine
         public static void PressKey(KeyCode key) => Input.PressKey(key);
 
         public static Scene[] LoadedScenes => EngineCore.scenes.Concat(EngineCore.ddol.roots.Count > 0 ? new[] { EngineCore.ddol } : new SceneData[0]).Select(s => new Scene(s)).ToArray();
-        public static Dictionary<string, object> PrefsSnapshot() => PlayerPrefs.Snapshot();
         public static void ApplicationPause(bool paused)
         {
             foreach (var b in EngineCore.behaviours.ToArray())

@@ -25,13 +25,11 @@ namespace UnityEngine
         }
 
         public Transform transform => m_Transform;
-        public GameObject gameObject => this;
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => m_Active && (m_Transform.m_Parent == null || m_Transform.m_Parent.m_GameObject.activeInHierarchy);
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public Scene scene => new Scene(m_Scene);
-        public bool CompareTag(string tag) => this.tag == tag;
         public void SetActive(bool value) => EngineCore.SetActive(this, value);
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
@@ -69,7 +67,6 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => EngineCore.AllObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
 }

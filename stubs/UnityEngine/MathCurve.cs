@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's AnimationCurve, Keyframe and Rect (Unity engine is not available here): Hermite curve between keys.
 using System;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -20,15 +19,6 @@ namespace UnityEngine
 
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys ?? new Keyframe[0]; }
-
-        public int length => keys.Length;
-
-        public int AddKey(Keyframe key)
-        {
-            keys = keys.Append(key).OrderBy(k => k.time).ToArray();
-            return Array.IndexOf(keys, key);
-        }
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
 
         public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
         {
@@ -60,19 +50,9 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
-        public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
 
-        public static Rect zero => new Rect(0, 0, 0, 0);
         public Vector2 position => new Vector2(x, y);
         public Vector2 size => new Vector2(width, height);
-        public Vector2 center => new Vector2(x + width / 2, y + height / 2);
-        public Vector2 min => new Vector2(xMin, yMin);
-        public Vector2 max => new Vector2(xMax, yMax);
-        public float xMin => Math.Min(x, x + width);
-        public float xMax => Math.Max(x, x + width);
-        public float yMin => Math.Min(y, y + height);
-        public float yMax => Math.Max(y, y + height);
-        public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
         public override string ToString() => $"(x:{x:F2}, y:{y:F2}, width:{width:F2}, height:{height:F2})";
     }
 }

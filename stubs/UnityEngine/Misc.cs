@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -16,7 +15,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime => 1 / 60f;
         public static float realtimeSinceStartup => (float)EngineCore.unscaledTime;
         public static float timeScale { get { return EngineCore.timeScale; } set { EngineCore.timeScale = value; } }
-        public static float fixedDeltaTime { get { return EngineCore.fixedDeltaTime; } set { EngineCore.fixedDeltaTime = value; } }
         public static int frameCount => EngineCore.frame;
     }
 
@@ -34,8 +32,6 @@ namespace UnityEngine
             }
         }
         internal static void Reload() => s_Data = null;
-        internal static Dictionary<string, object> Snapshot() => Data.ToDictionary(p => p.Key, p => p.Value[0] == "int" ? int.Parse(p.Value[1], CultureInfo.InvariantCulture)
-            : p.Value[0] == "float" ? float.Parse(p.Value[1], CultureInfo.InvariantCulture) : (object)p.Value[1]);
         static string Get(string key, string type) => Data.TryGetValue(key, out var v) && v[0] == type ? v[1] : null;
         static void Set(string key, string type, string value) { Data[key] = new[] { type, value }; Save(); }
 
@@ -55,12 +51,7 @@ namespace UnityEngine
         }
     }
 
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French,
-        German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese,
-        Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
-    }
+    public enum SystemLanguage { English = 10 }
 
     public static class Application
     {
@@ -75,17 +66,11 @@ namespace UnityEngine
     {
         static string Text(object message) => message == null ? "Null" : message.ToString();
         public static void Log(object message) => Console.Out.WriteLine(Text(message));
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Console.Out.WriteLine("Warning: " + Text(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Console.Out.WriteLine("Error: " + Text(message));
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) =>
             Console.Out.WriteLine("Exception: " + exception.GetType().Name + ": " + exception.Message + " " + (exception.StackTrace ?? "").Split('\n')[0].Trim());
-        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 
     public static class Screen
@@ -103,24 +88,8 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => s_Held[button];
         public static bool GetMouseButtonDown(int button) => s_Down[button];
         public static bool GetMouseButtonUp(int button) => s_Up[button];
-        public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_Keys.Contains(key);
-        public static bool GetKeyDown(string name) => GetKeyDown(KeyFromName(name));
-
-        static KeyCode KeyFromName(string name)
-        {
-            name = name.ToLowerInvariant();
-            if (name.Length == 1 && char.IsDigit(name[0])) return KeyCode.Alpha0 + (name[0] - '0');
-            switch (name)
-            {
-                case "enter": return KeyCode.Return;
-                case "up": return KeyCode.UpArrow;
-                case "down": return KeyCode.DownArrow;
-                case "left": return KeyCode.LeftArrow;
-                case "right": return KeyCode.RightArrow;
-            }
-            return Enum.TryParse(name, true, out KeyCode k) ? k : KeyCode.None;
-        }
+        public static bool GetKeyDown(string name) => GetKeyDown(Enum.TryParse(name, true, out KeyCode k) ? k : KeyCode.None);
 
         internal static void SetMouseButton(int button, bool down)
         {
@@ -137,12 +106,5 @@ namespace UnityEngine
         internal static void Clear() { for (int i = 0; i < 3; i++) s_Held[i] = s_DownNext[i] = s_UpNext[i] = s_Down[i] = s_Up[i] = false; s_Keys.Clear(); s_KeysNext.Clear(); }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
-        Mouse0 = 323, Mouse1, Mouse2
-    }
+    public enum KeyCode { None = 0, Space = 32 }
 }

@@ -27,7 +27,7 @@ namespace UnityEngine.Networking
     // The request runs on a background task; its outcome shows on the first frame after it finished.
     public class UnityWebRequest : IDisposable
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
+        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
         static readonly HttpClient s_Client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
         public string url;
@@ -37,9 +37,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public Result result { get; private set; }
         public bool isDone { get; private set; }
-        public bool isNetworkError { get { return result == Result.ConnectionError; } }
-        public bool isHttpError { get { return result == Result.ProtocolError; } }
-        public float downloadProgress { get { return isDone ? 1 : m_Progress; } }
 
         readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
         UnityWebRequestAsyncOperation m_Op;
@@ -136,7 +133,6 @@ namespace UnityEngine
         public static AssetBundle[] GetAllLoadedAssetBundles() { return s_Loaded.ToArray(); }
         public static void UnloadAllAssetBundles(bool unloadAllObjects) { foreach (var b in s_Loaded.ToArray()) b.Unload(unloadAllObjects); }
 
-        public bool Contains(string name) { return m_Json.ContainsKey(name); }
         public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
         public Object LoadAsset(string name, Type type)
         {

@@ -18,7 +18,6 @@ namespace UnityEngine
             set { if (this is Component c) c.m_GameObject.m_Name = value; else m_Name = value; }
         }
 
-        public int GetInstanceID() => m_Id;
         public override int GetHashCode() => m_Id;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && m_Destroyed;
         public override string ToString() => name + " (" + GetType().FullName + ")";
@@ -63,9 +62,7 @@ namespace UnityEngine
         public GameObject gameObject => m_GameObject;
         public Transform transform => m_GameObject?.m_Transform;
         public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
-        public bool CompareTag(string tag) => m_GameObject.CompareTag(tag);
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
@@ -80,7 +77,6 @@ namespace UnityEngine
             get { return m_Enabled; }
             set { if (m_Enabled == value) return; m_Enabled = value; if (this is MonoBehaviour b) EngineCore.EnabledChanged(b); }
         }
-        public bool isActiveAndEnabled => m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -91,6 +87,5 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) => CoroutineRunner.Stop(this, c => c.m_Routine == routine);
         public void StopCoroutine(Coroutine routine) => CoroutineRunner.Stop(this, c => c == routine);
         public void StopAllCoroutines() => CoroutineRunner.Stop(this, c => true);
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -21,9 +21,7 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0; }
         public void SetColor(string name, Color value) { colors[name] = value; }
-        public Color GetColor(string name) { Color c; return colors.TryGetValue(name, out c) ? c : default(Color); }
     }
 
     public class Renderer : Component
@@ -68,9 +66,7 @@ namespace UnityEngine
         public struct MinMaxGradient
         {
             public Color colorMin, colorMax;
-            public Color color { get { return colorMax; } set { colorMin = colorMax = value; } }
             public MinMaxGradient(Color color) { colorMin = colorMax = color; }
-            public MinMaxGradient(Color min, Color max) { colorMin = min; colorMax = max; }
             public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
         }
 
@@ -86,7 +82,6 @@ namespace UnityEngine
         public MainModule main { get { return new MainModule(this); } }
         public bool isPlaying { get { return m_Playing; } }
         public void Play() { m_Playing = true; }
-        public void Stop() { m_Playing = false; }
     }
 
     public class Camera : Behaviour
@@ -115,10 +110,7 @@ namespace UnityEngine
         public void SetBool(string name, bool value) { m_Params[name] = value ? 1 : 0; }
         public bool GetBool(string name) { return Get(name) != 0; }
         public void SetTrigger(string name) { m_Params[name] = 1; }
-        public void ResetTrigger(string name) { m_Params[name] = 0; }
         public void SetInteger(string name, int value) { m_Params[name] = value; }
-        public int GetInteger(string name) { return (int)Get(name); }
         public void SetFloat(string name, float value) { m_Params[name] = value; }
-        public float GetFloat(string name) { return Get(name); }
     }
 }

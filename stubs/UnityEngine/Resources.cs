@@ -13,12 +13,9 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         string m_Text = "";
-        byte[] m_Bytes = new byte[0];
         public TextAsset() { }
-        public TextAsset(string text) { m_Text = text; m_Bytes = System.Text.Encoding.UTF8.GetBytes(text); }
-        internal TextAsset(string text, byte[] bytes) { m_Text = text; m_Bytes = bytes; }
+        internal TextAsset(string text) { m_Text = text; }
         public string text => m_Text;
-        public byte[] bytes => m_Bytes;
         public override string ToString() => m_Text;
     }
 
@@ -65,7 +62,7 @@ namespace UnityEngine
             if (type.IsAssignableFrom(typeof(TextAsset)))
             {
                 var file = FindFile(path, ".txt") ?? FindFile(path, ".json") ?? (type == typeof(TextAsset) ? FindFile(path, null) : null);
-                if (file != null) asset = new TextAsset(File.ReadAllText(file), File.ReadAllBytes(file));
+                if (file != null) asset = new TextAsset(File.ReadAllText(file));
             }
             string wav = asset == null && type.IsAssignableFrom(typeof(AudioClip)) ? FindFile(path, ".wav") : null;
             if (wav != null) asset = AudioClip.LoadWav(wav);

@@ -123,15 +123,11 @@ namespace UnityEngine.SceneManagement
         internal SceneData m_Data;
         internal Scene(SceneData data) { m_Data = data; }
         public string name => m_Data?.name;
-        public bool isLoaded => m_Data != null && m_Data.loaded;
-        public bool IsValid() => m_Data != null;
         public GameObject[] GetRootGameObjects() => m_Data?.roots.ToArray() ?? new GameObject[0];
     }
 
     public static class SceneManager
     {
-        public static int sceneCount => EngineCore.scenes.Count;
-        public static Scene GetSceneAt(int index) => new Scene(EngineCore.scenes[index]);
         public static Scene GetActiveScene() => new Scene(EngineCore.active);
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);

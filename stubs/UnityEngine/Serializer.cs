@@ -16,13 +16,13 @@ namespace UnityEngine
         internal static bool IsStandIn(Type t)
         {
             var ns = t.Namespace ?? "";
-            return ns.StartsWith("UnityEngine") || ns.StartsWith("DG") || ns.StartsWith("Spine") || ns.StartsWith("E7") || ns.StartsWith("TMPro");
+            return ns.StartsWith("UnityEngine") || ns.StartsWith("DG") || ns.StartsWith("Spine") || ns.StartsWith("E7");
         }
         static bool IsEngineBase(Type t) => t == null || t == typeof(object) || t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component) || t == typeof(Object);
         static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
         internal static bool IsSerializableClass(Type t) => t.IsClass && !t.IsAbstract && t != typeof(string) && !typeof(Delegate).IsAssignableFrom(t)
             && !typeof(Object).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System")
-            && (t.IsDefined(typeof(SerializableAttribute), false) || t.FullName == "UnityEngine.AnimationCurve" || t.FullName == "UnityEngine.Gradient");
+            && t.IsDefined(typeof(SerializableAttribute), false);
         static bool IsSerializableType(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;

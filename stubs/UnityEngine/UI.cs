@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.UI (Unity engine is not available here): UI components keep the values set on them; nothing is drawn.
-using UnityEngine.Events;
-
 namespace UnityEngine
 {
     public class Canvas : Behaviour
@@ -43,18 +41,7 @@ namespace UnityEngine.UI
         public void SetNativeSize() { }
     }
 
-    public class Selectable : MonoBehaviour
-    {
-        bool m_Interactable = true;
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-    }
-
-    public class Button : Selectable
-    {
-        public class ButtonClickedEvent : UnityEvent { }
-        ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-    }
+    public class Button : MonoBehaviour { }
 
     public class ScrollRect : MonoBehaviour
     {
