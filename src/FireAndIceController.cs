@@ -3,10 +3,12 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
 
-// The pair of balls: one on the pivot Tile, the other orbiting it at the tile's TorqueSpeed.
-// RotateAngle is the signed angle from the next tile's contact point to the orbiting ball: it
-// moves by TorqueSpeed each second and is 0 at the next tile's BeginTime, so the track time is
-// Tile.EndTime + RotateAngle / TorqueSpeed.
+/// <summary>
+/// The pair of balls: one on the pivot Tile, the other orbiting it at the tile's TorqueSpeed.
+/// RotateAngle is the signed angle from the next tile's contact point to the orbiting ball: it
+/// moves by TorqueSpeed each second and is 0 at the next tile's BeginTime, so the track time is
+/// Tile.EndTime + RotateAngle / TorqueSpeed.
+/// </summary>
 public class FireAndIceController : MonoBehaviour
 {
     public Transform Fire;
@@ -14,9 +16,13 @@ public class FireAndIceController : MonoBehaviour
     public AudioSource ClapAudio;
     public Behaviour FailAnimation;
     public AnimationCurve TorqueSwitchCurve = AnimationCurve.EaseInOut(0, 0, 1, 1);
-    // The count-in lasts CountFrom beats of the seek tile.
+    /// <summary>
+    /// The count-in lasts CountFrom beats of the seek tile.
+    /// </summary>
     public int CountFrom = 5;
-    // How long before the tile ahead of a jump the tutorial pauses for its hold guide.
+    /// <summary>
+    /// How long before the tile ahead of a jump the tutorial pauses for its hold guide.
+    /// </summary>
     public float CountTime = 0.05f;
     const float PrepairDuration = 0.5f;
     public UnityEvent onFinishTrack = new UnityEvent();
@@ -35,10 +41,14 @@ public class FireAndIceController : MonoBehaviour
     Vector3 Center;
     float ContactDirection;
     bool Rotating;
+    bool HoldingClock;
     TweenAction SwitchAction;
 
-    // Places the pair on Tile with the first beat BeatStartTime after BeginPlay, the track time at
-    // BeginPlay being taken as FireAndIceAutomaticPlay and TrackDanceData take it.
+    /// <summary>
+    /// Places the pair on Tile with the first beat BeatStartTime after BeginPlay. The game clock
+    /// stands still from here until BeginPlay restarts it, so the sub-dance strip, whose clock
+    /// starts when the track is initialized, counts from BeginPlay as FireAndIceAutomaticPlay does.
+    /// </summary>
     public void Init()
     {
         StartCountController = new GALBENO.IceAndFire.StartCountController();
@@ -47,11 +57,23 @@ public class FireAndIceController : MonoBehaviour
         RotateAngle = TorqueSpeed * (trackTime - Tile.EndTime);
         TorqueRadius = SetPivot();
         UpdateView();
+        Time.timeScale = 0;
+        HoldingClock = true;
     }
 
     public void StartRotate()
     {
         Rotating = true;
+        HoldingClock = false;
+    }
+
+    /// <summary>
+    /// A play left before BeginPlay does not leave the clock held.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (HoldingClock)
+            Time.timeScale = 1;
     }
 
     void Update()
@@ -62,8 +84,10 @@ public class FireAndIceController : MonoBehaviour
         UpdateView();
     }
 
-    // Sets the centre on Tile and the contact direction toward the next tile; returns the
-    // distance to it (the current radius on the last tile).
+    /// <summary>
+    /// Sets the centre on Tile and the contact direction toward the next tile; returns the
+    /// distance to it (the current radius on the last tile).
+    /// </summary>
     float SetPivot()
     {
         Center = Tile.transform.position;
@@ -89,8 +113,10 @@ public class FireAndIceController : MonoBehaviour
         return Flip(ref isPerfect);
     }
 
-    // A tap: within the next tile's contact angle the orbiting ball lands on it, the hit is
-    // scored and the next tile becomes the pivot, keeping the clock; otherwise nothing moves.
+    /// <summary>
+    /// A tap: within the next tile's contact angle the orbiting ball lands on it, the hit is
+    /// scored and the next tile becomes the pivot, keeping the clock; otherwise nothing moves.
+    /// </summary>
     public bool Flip(ref bool isPerfect)
     {
         TileController next = Tile.getTile(1);
@@ -117,7 +143,9 @@ public class FireAndIceController : MonoBehaviour
         return true;
     }
 
-    // Ends the tile at offset from tile, if there is one.
+    /// <summary>
+    /// Ends the tile at offset from tile, if there is one.
+    /// </summary>
     public void SetEnd(TileController tile, int offset)
     {
         TileController end = tile.getTile(offset);
@@ -147,7 +175,9 @@ public class FireAndIceController : MonoBehaviour
         Center = position;
     }
 
-    // The balls grow in over PrepairDuration, then onDone runs.
+    /// <summary>
+    /// The balls grow in over PrepairDuration of real time (the clock is held), then onDone runs.
+    /// </summary>
     public IEnumerator PrepairPlay(Action onDone)
     {
         Vector3 fireScale = Fire.localScale;
@@ -156,8 +186,8 @@ public class FireAndIceController : MonoBehaviour
         {
             Fire.localScale = fireScale * value;
             Ice.localScale = iceScale * value;
-        }, new Vector2(0, 1), PrepairDuration).action(0);
-        yield return new WaitForSeconds(PrepairDuration);
+        }, new Vector2(0, 1), PrepairDuration).ignoreTimeScale(true).action(0);
+        yield return new WaitForSecondsRealtime(PrepairDuration);
         onDone();
     }
 }

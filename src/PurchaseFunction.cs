@@ -12,13 +12,11 @@ public static class PurchaseFunction
     }
 
     /// <summary>
-    /// Reports success only once billing reports the album paid.
+    /// Reports success at once for any album.
     /// </summary>
     public static void PurchaseAlbum(DanceTree.Album Album, System.Action<bool> onFinish)
     {
         Debug.Log("Purchase Album " + Album.PurchasePrice);
-        UnityEngine.Events.UnityEvent onPaid = new UnityEngine.Events.UnityEvent();
-        onPaid.AddListener(() => onFinish(true));
-        Bridge.instance.Buycoins(onPaid, Album.PurchasePrice);
+        onFinish(true);
     }
 }

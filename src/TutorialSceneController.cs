@@ -315,6 +315,7 @@ public class TutorialSceneController : MonoBehaviour
 			return;
 		}
 		this.ClosedScene = true;
+		Time.timeScale = 1f;
 		this.CoverAll.SetBackground(SettingController.GetBackgroundImage());
 		this.CoverAll.AnimOut();
 		// The song select screen always opens on album 0.

@@ -1,12 +1,11 @@
 // Stand-in for the native ads / billing / analytics bridge (not available here): analytics and interstitials print,
-// rewarded ads report watched, billing answers unpaid unless a test sets Bridge.TestPurchaseGrants.
+// rewarded ads report watched, billing answers unpaid.
 using UnityEngine;
 using UnityEngine.Events;
 
 public class Bridge
 {
     public static Bridge instance = new Bridge();
-    public static bool TestPurchaseGrants;
 
     static void Log(string line) { Debug.Log("[Bridge] " + line); }
 
@@ -32,7 +31,6 @@ public class Bridge
 
     public void Buycoins(UnityEvent onPaid, float price)
     {
-        Log("Buycoins " + price + (TestPurchaseGrants ? ": paid" : ": unpaid"));
-        if (TestPurchaseGrants) onPaid.Invoke();
+        Log("Buycoins " + price + ": unpaid");
     }
 }

@@ -77,7 +77,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void TutorialFallRetriesFromCheckpointAndSkipGoesToSongs()
+    public void TutorialFallRetriesFromCheckpointAndSkipInAPauseGoesToSongs()
     {
         Start(); Tap(); Wait(3);
         var tut = TutorialSceneController.i;
@@ -88,10 +88,12 @@ public class MenuTests : GameTest
         Assert.Equal(2, tut.CurrentLessonID);
 
         SelectSongController.AlbumID = 2;
+        tut.Pause(); // as the hold guide pauses a lesson
         tut.BackButton();
         Wait(2);
         Assert.Equal("Select Song", ActiveScene);
         Assert.Contains("Amateur", Texts());
+        Assert.Contains("PLAY", Texts());
     }
 
     [Fact]
@@ -114,16 +116,17 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void AlbumUnlocksForItsCoinPriceOnly()
+    public void AlbumUnlocksForItsCoinPriceOrByPurchase()
     {
         var album = SongList.danceTree.Albums[1];
         album.status = DanceTree.Album.AlbumStatus.Locked;
+        SongList.danceTree.Albums[2].status = DanceTree.Album.AlbumStatus.Locked;
         CoinPref.addCoin(album.CoinPrice - 1);
         Open("Select Album");
         var button = UnityEngine.Object.FindObjectsOfType<AlbumButtonController>().Single(b => b.AlbumID == 1);
 
-        button.UnlockPurchase();    // billing answers unpaid
-        Assert.Equal(DanceTree.Album.AlbumStatus.Locked, album.status);
+        UnityEngine.Object.FindObjectsOfType<AlbumButtonController>().Single(b => b.AlbumID == 2).UnlockPurchase();
+        Assert.Equal(DanceTree.Album.AlbumStatus.Available, SongList.danceTree.Albums[2].status);
 
         button.UnlockCoin();
         Assert.Equal(DanceTree.Album.AlbumStatus.Locked, album.status);

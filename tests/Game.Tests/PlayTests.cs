@@ -54,6 +54,27 @@ public class PlayTests : GameTest
     // A tap at each angle: 0 is Perfect, 15 Great, 25 Normal (contact angles 10 / 20 / 30).
     static void Hit(params float[] angles) { foreach (var a in angles) { At(a); Tap(); } }
 
+    // Plays on to the end; each strip note of a tile after the seek crosses the cue (x = 0) within 2 frames of its hit.
+    static void UntilDoneWithTheStripOnTheBeat(GameplayController g)
+    {
+        var notes = g.SubDance.notes;
+        int frame = 0;
+        int[] hit = new int[notes.Count], cross = new int[notes.Count];
+        for (int k = 0; k < notes.Count; k++)
+        {
+            int n = k;
+            notes[k].Info.OnFootPrinted += () => { if (g.PlayController.FireAndIce.Tile.Index > g.PlayController.Track.Seek) hit[n] = frame; };
+        }
+        for (; frame < 1800 && !g._DoneGame; frame++)
+        {
+            var before = notes.Select(n => n.Position).ToArray();
+            EngineHost.Step();
+            for (int k = 0; k < notes.Count; k++) if (before[k] > 0 && notes[k].Position <= 0) cross[k] = frame;
+        }
+        Assert.True(g._DoneGame);
+        Assert.All(Enumerable.Range(0, notes.Count).Where(k => hit[k] > 0), k => Assert.InRange(cross[k] - hit[k], -2, 2));
+    }
+
     static int Score(GameplayController g) { return Mathf.RoundToInt((float)g.ScoreCount.Score); }
 
     [Fact]
@@ -92,7 +113,7 @@ public class PlayTests : GameTest
     public void AutomaticPlayHitsEveryBeatPerfectToTheEnd()
     {
         var g = Play(auto: true, hard: true); // Unity, hard: a 3-beat sub-beat run and a free rotation
-        Until(() => g._DoneGame);
+        UntilDoneWithTheStripOnTheBeat(g);
         Assert.Equal("Hard 5", g.SongRate.text);
         Assert.Equal(new[] { 11, 0, 0, 11 }, new[] { g.ScoreCount.Perfect, g.ScoreCount.Great, g.ScoreCount.Bad, g.ScoreCount.BestCombo });
         Assert.Equal(1000000, Score(g));
@@ -125,7 +146,7 @@ public class PlayTests : GameTest
         Until(() => Texts().Contains("Continue for a key?"));
         Find<SaveMeController>().SaveMe();
         g = ToGameplay(auto: true);
-        Until(() => g._DoneGame);
+        UntilDoneWithTheStripOnTheBeat(g);
         Assert.Equal(g.PlayController.Track.ScoreParameterCount, g.ScoreCount.Perfect);
     }
 
@@ -195,6 +216,7 @@ public class PlayTests : GameTest
         popup.DoubleReward();
         Wait(0.1f);
         Assert.Equal(new[] { "+ 600", "+ 10" }, new[] { r.DiamondText.text, r.KeyText.text });
+        Assert.False(popup.transform.Find("MoreRewardButton").gameObject.activeSelf);
         Assert.Equal(250 + 600, CoinPref.getCoin());
         Assert.Equal(19 + 10, Keys);
 
