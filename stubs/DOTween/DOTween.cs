@@ -8,8 +8,6 @@ namespace DG.Tweening
 {
     public enum Ease { Unset, Linear, InQuad, OutQuad, OutCubic, OutElastic }
 
-    public enum LoopType { Restart, Yoyo, Incremental }
-
     public enum RotateMode { Fast, FastBeyond360 }
 
     public delegate void TweenCallback();
@@ -29,7 +27,7 @@ namespace DG.Tweening
         static void Update()
         {
             foreach (var t in tweens.ToArray())
-                if (t.active && t.playing) t.Step(t.unscaled ? Time.unscaledDeltaTime : Time.deltaTime);
+                if (t.active && t.playing) t.Step(Time.deltaTime);
             tweens.RemoveAll(t => !t.active);
         }
 

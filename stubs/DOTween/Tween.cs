@@ -7,46 +7,36 @@ namespace DG.Tweening
     public abstract class Tween
     {
         internal object target;
-        internal float duration, delay, delayLeft, elapsed;
+        internal float duration, elapsed;
         internal Ease ease = Ease.OutQuad;
-        internal int loops = 1;
-        internal LoopType loopType;
-        internal bool autoKill = true, isRelative, unscaled, active = true, playing = true, started, complete;
+        internal bool isRelative, active = true, playing = true, started, complete;
         internal TweenCallback onComplete;
 
-        internal float FullDuration { get { return loops < 0 ? float.PositiveInfinity : duration * loops; } }
-
         internal virtual void Startup() { }
-        internal abstract void Apply(float p, int loop);
+        internal abstract void Apply(float p);
 
         internal void Step(float dt)
         {
             if (target is UnityEngine.Object o && o == null) { active = false; return; }
-            if (delayLeft > 0) { delayLeft -= dt; if (delayLeft > 0) return; dt = -delayLeft; delayLeft = 0; }
             Goto(elapsed + dt, true);
         }
 
         internal void Goto(float t, bool fire)
         {
             if (!started) { started = true; Startup(); }
-            float full = FullDuration;
-            elapsed = Math.Max(0, Math.Min(t, full));
-            int loop = duration > 0 ? (int)(elapsed / duration) : Math.Max(loops, 1);
-            float p = duration > 0 ? elapsed / duration - loop : 1;
-            if (loops >= 0 && loop >= loops) { loop = loops - 1; p = 1; }
-            Apply(loopType == LoopType.Yoyo && loop % 2 == 1 ? 1 - p : p, loop);
-            if (!fire) { complete = elapsed >= full; return; }
-            if (elapsed < full) { complete = false; return; }
+            elapsed = Math.Max(0, Math.Min(t, duration));
+            Apply(duration > 0 ? elapsed / duration : 1);
+            if (!fire) { complete = elapsed >= duration; return; }
+            if (elapsed < duration) { complete = false; return; }
             if (complete) return;
             complete = true;
             playing = false;
             onComplete?.Invoke();
-            if (autoKill) Kill();
+            Kill();
         }
 
         internal void DoRewind()
         {
-            delayLeft = delay;
             if (started) Goto(0, false);
             playing = false;
         }
@@ -54,7 +44,7 @@ namespace DG.Tweening
         public void Kill(bool complete = false)
         {
             if (!active) return;
-            if (complete && loops >= 0) Goto(FullDuration, true);
+            if (complete) Goto(duration, true);
             if (!active) return;
             active = false;
             playing = false;
@@ -71,17 +61,12 @@ namespace DG.Tweening
         public static void Play(this Tween t) { if (t.active) t.playing = true; }
         public static void Pause(this Tween t) { t.playing = false; }
         public static void Restart(this Tween t) { if (!t.active) return; t.DoRewind(); t.playing = true; }
-        public static void Complete(this Tween t) { if (t.active && t.loops >= 0) t.Goto(t.FullDuration, true); }
     }
 
     public static class TweenSettingsExtensions
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween { t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; return t; }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = t.delayLeft = delay; return t; }
         public static T SetRelative<T>(this T t, bool isRelative = true) where T : Tween { t.isRelative = isRelative; return t; }
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.unscaled = isIndependentUpdate; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T From<T>(this T t, bool isRelative = false) where T : Tweener { t.SetFrom(isRelative); return t; }
     }
@@ -109,9 +94,9 @@ namespace DG.Tweening.Core
             if (isRelative) endValue = add(startValue, endValue);
         }
 
-        internal override void Apply(float p, int loop)
+        internal override void Apply(float p)
         {
-            setter(lerp(startValue, endValue, (loopType == LoopType.Incremental ? loop : 0) + DOTween.EaseValue(ease, p)));
+            setter(lerp(startValue, endValue, DOTween.EaseValue(ease, p)));
         }
 
         internal override void SetFrom(bool relative)

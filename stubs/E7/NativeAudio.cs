@@ -10,21 +10,15 @@ namespace E7.Native
 
         public static bool Initialized { get; private set; }
         public static void Initialize(InitializationOptions options) { Initialized = true; }
-        public static NativeAudioPointer Load(string audioPath) => new NativeAudioPointer { AudioPath = audioPath };
+        public static NativeAudioPointer Load(string audioPath) => new NativeAudioPointer();
     }
 
     public class NativeAudioPointer
     {
-        public string AudioPath;
-        public bool Prepared, Unloaded;
-        public void Prepare() { Prepared = true; }
-        public NativeAudioController Play() => new NativeAudioController { Pointer = this, Playing = !Unloaded };
-        public void Unload() { Unloaded = true; Prepared = false; }
+        public void Prepare() { }
+        public NativeAudioController Play() => new NativeAudioController();
+        public void Unload() { }
     }
 
-    public class NativeAudioController
-    {
-        public NativeAudioPointer Pointer;
-        public bool Playing;
-    }
+    public class NativeAudioController { }
 }

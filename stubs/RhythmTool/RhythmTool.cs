@@ -6,12 +6,8 @@ using UnityEngine;
 
 public class AnalysisData
 {
-    public string name;
     public float[] magnitude = new float[0];
     public float[] flux = new float[0];
-    public Dictionary<int, float> onsets = new Dictionary<int, float>();
-
-    public AnalysisData(string name) { this.name = name; }
 }
 
 public class RhythmTool : MonoBehaviour
@@ -20,7 +16,7 @@ public class RhythmTool : MonoBehaviour
     const int lookAhead = 2;
 
     public event Action SongLoaded;
-    public AnalysisData low = new AnalysisData("low"), mid = new AnalysisData("mid"), high = new AnalysisData("high"), all = new AnalysisData("all");
+    public AnalysisData low = new AnalysisData(), mid = new AnalysisData(), high = new AnalysisData(), all = new AnalysisData();
     public Dictionary<int, Beat> beats = new Dictionary<int, Beat>();
     public float bpm;
     public bool songLoaded { get; private set; }
@@ -89,7 +85,7 @@ public class RhythmTool : MonoBehaviour
             (low, 1, Bin(250, binHz, half)), (mid, Bin(250, binHz, half), Bin(2000, binHz, half)),
             (high, Bin(2000, binHz, half), Bin(8000, binHz, half)), (all, 1, half)
         };
-        foreach (var b in bands) { b.data.magnitude = new float[frames]; b.data.flux = new float[frames]; b.data.onsets.Clear(); }
+        foreach (var b in bands) { b.data.magnitude = new float[frames]; b.data.flux = new float[frames]; }
 
         double[] re = new double[frameSpacing], im = new double[frameSpacing];
         float[] spec = new float[half], prev = new float[half];
@@ -116,24 +112,10 @@ public class RhythmTool : MonoBehaviour
             }
             (prev, spec) = (spec, prev);
         }
-        foreach (var b in bands) FindOnsets(b.data);
         FindBeats(all.flux);
     }
 
     static int Bin(float hz, float binHz, int half) => Math.Min(half, Math.Max(1, (int)(hz / binHz)));
-
-    void FindOnsets(AnalysisData d)
-    {
-        const int window = 10;
-        for (int f = 1; f < totalFrames - 1; f++)
-        {
-            float sum = 0;
-            int from = Math.Max(0, f - window), to = Math.Min(totalFrames - 1, f + window);
-            for (int i = from; i <= to; i++) sum += d.flux[i];
-            float threshold = sum / (to - from + 1) * 1.5f;
-            if (d.flux[f] > threshold && d.flux[f] >= d.flux[f - 1] && d.flux[f] > d.flux[f + 1]) d.onsets[f] = d.flux[f] - threshold;
-        }
-    }
 
     void FindBeats(float[] flux)
     {

@@ -21,9 +21,7 @@ namespace Spine
 
     public class TrackEntry
     {
-        public int TrackIndex;
         public Animation Animation;
-        public bool Loop;
         public float Delay;
         public float TrackTime;
         public TrackEntry Next;
@@ -34,7 +32,6 @@ namespace Spine
         internal object owner;
         internal SkeletonData data;
         readonly List<TrackEntry> tracks = new List<TrackEntry>();
-        public float TimeScale = 1;
 
         internal static AnimationState Of(ref AnimationState state, object owner, Spine.Unity.SkeletonDataAsset asset)
         {
@@ -43,11 +40,9 @@ namespace Spine
             return state;
         }
 
-        public TrackEntry GetCurrent(int trackIndex) => trackIndex < tracks.Count ? tracks[trackIndex] : null;
-
-        TrackEntry Entry(int track, string name, bool loop, float delay) => new TrackEntry
+        TrackEntry Entry(string name, float delay) => new TrackEntry
         {
-            TrackIndex = track, Loop = loop, Delay = delay,
+            Delay = delay,
             Animation = data?.FindAnimation(name) ?? new Animation { name = name }
         };
 
@@ -59,14 +54,14 @@ namespace Spine
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            TrackEntry e = Entry(trackIndex, animationName, loop, 0);
+            TrackEntry e = Entry(animationName, 0);
             SetCurrent(trackIndex, e);
             return e;
         }
 
         public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
         {
-            TrackEntry e = Entry(trackIndex, animationName, loop, delay), last = GetCurrent(trackIndex);
+            TrackEntry e = Entry(animationName, delay), last = trackIndex < tracks.Count ? tracks[trackIndex] : null;
             if (last == null) { SetCurrent(trackIndex, e); return e; }
             while (last.Next != null) last = last.Next;
             if (delay <= 0) e.Delay = Math.Max(0, last.Animation.duration + delay);
@@ -77,7 +72,7 @@ namespace Spine
         public void SetEmptyAnimations(float mixDuration)
         {
             for (int i = 0; i < tracks.Count; i++)
-                if (tracks[i] != null) SetCurrent(i, Entry(i, "<empty>", false, 0));
+                if (tracks[i] != null) SetCurrent(i, Entry("<empty>", 0));
         }
 
         public void ClearTracks() { tracks.Clear(); }
@@ -88,7 +83,7 @@ namespace Spine
             {
                 TrackEntry e = tracks[i];
                 if (e == null) continue;
-                e.TrackTime += delta * TimeScale;
+                e.TrackTime += delta;
                 if (e.Next != null && e.TrackTime >= e.Next.Delay) { e.Next.TrackTime = e.TrackTime - e.Next.Delay; tracks[i] = e.Next; }
             }
         }
@@ -122,7 +117,6 @@ namespace Spine.Unity
 
     public class BoneFollowerGraphic : MonoBehaviour
     {
-        public string boneName;
-        public bool SetBone(string name) { boneName = name; return true; }
+        public void SetBone(string name) { }
     }
 }

@@ -84,7 +84,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1, pitch = 1;
-        public bool loop, mute;
         bool m_Playing, m_Paused;
         float m_Time, m_Delay, m_Clock, m_OneShotEnd;
 
@@ -98,18 +97,13 @@ namespace UnityEngine
             m_Delay -= wait;
             m_Time += (dt - wait) * pitch;
             float len = clip == null ? 0 : clip.length;
-            if (m_Time >= len)
-            {
-                if (loop && len > 0) m_Time %= len;
-                else { m_Playing = false; m_Time = 0; }
-            }
+            if (m_Time >= len) { m_Playing = false; m_Time = 0; }
         }
 
         public bool isPlaying { get { Sync(); return (m_Playing && !m_Paused) || Time.unscaledTime < m_OneShotEnd; } }
         public float time { get { Sync(); return m_Time; } set { Sync(); m_Time = Math.Max(0, value); } }
 
         public void Play() { PlayDelayed(0); }
-        public void Play(ulong delay) { PlayDelayed(delay / 44100f); }
         // Plays from the current time (0 after Stop or the clip's end, or where time was set).
         public void PlayDelayed(float delay)
         {
@@ -129,7 +123,7 @@ namespace UnityEngine
         {
             Array.Clear(samples, 0, samples.Length);
             Sync();
-            if (!m_Playing || m_Paused || m_Delay > 0 || clip == null || mute) return;
+            if (!m_Playing || m_Paused || m_Delay > 0 || clip == null) return;
             int ch = clip.channels, c = Math.Min(channel, ch - 1);
             float[] buf = new float[samples.Length * ch];
             clip.GetData(buf, (int)(m_Time * clip.frequency) - samples.Length);

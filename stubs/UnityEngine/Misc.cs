@@ -13,9 +13,7 @@ namespace UnityEngine
         public static float deltaTime => EngineCore.inFixed ? EngineCore.fixedDeltaTime : (float)EngineCore.deltaTime;
         public static float unscaledTime => (float)EngineCore.unscaledTime;
         public static float unscaledDeltaTime => 1 / 60f;
-        public static float realtimeSinceStartup => (float)EngineCore.unscaledTime;
         public static float timeScale { get { return EngineCore.timeScale; } set { EngineCore.timeScale = value; } }
-        public static int frameCount => EngineCore.frame;
     }
 
     public static class PlayerPrefs
@@ -42,7 +40,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0) { var s = Get(key, "float"); return s == null ? defaultValue : float.Parse(s, CultureInfo.InvariantCulture); }
         public static string GetString(string key, string defaultValue = "") => Get(key, "string") ?? defaultValue;
         public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { Data.Remove(key); Save(); }
         public static void DeleteAll() { Data.Clear(); Save(); }
         public static void Save()
         {

@@ -9,51 +9,37 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class DownloadHandler : IDisposable
+    public class DownloadHandler
     {
         internal byte[] m_Data;
         public byte[] data { get { return m_Data; } }
-        public string text { get { return m_Data == null ? null : System.Text.Encoding.UTF8.GetString(m_Data); } }
-        public void Dispose() { }
     }
 
     public class DownloadHandlerBuffer : DownloadHandler { }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     // The request runs on a background task; its outcome shows on the first frame after it finished.
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError }
-
         static readonly HttpClient s_Client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
         public string url;
         public DownloadHandler downloadHandler;
-        public int timeout;
-        public long responseCode { get; private set; }
         public string error { get; private set; }
-        public Result result { get; private set; }
-        public bool isDone { get; private set; }
 
         readonly CancellationTokenSource m_Cancel = new CancellationTokenSource();
         UnityWebRequestAsyncOperation m_Op;
         volatile float m_Progress;
-        volatile bool m_Finished, m_Aborted;
-        long m_Code;
+        volatile bool m_Finished;
         string m_Error;
         byte[] m_Data;
-        Result m_Result;
 
         public UnityWebRequest(string url) { this.url = url; }
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerBuffer() }; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            m_Op = new UnityWebRequestAsyncOperation { webRequest = this };
-            if (timeout > 0) m_Cancel.CancelAfter(timeout * 1000);
+            m_Op = new UnityWebRequestAsyncOperation();
             Task.Run(Download);
             EngineHost.FrameUpdate += Poll;
             return m_Op;
@@ -66,7 +52,7 @@ namespace UnityEngine.Networking
                 using (var response = await s_Client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, m_Cancel.Token))
                 using (var stream = await response.Content.ReadAsStreamAsync(m_Cancel.Token))
                 {
-                    m_Code = (long)response.StatusCode;
+                    long code = (long)response.StatusCode;
                     long total = response.Content.Headers.ContentLength ?? 0;
                     var memory = new MemoryStream();
                     var buffer = new byte[65536];
@@ -77,12 +63,11 @@ namespace UnityEngine.Networking
                         if (total > 0) m_Progress = (float)memory.Length / total;
                     }
                     m_Data = memory.ToArray();
-                    m_Result = m_Code >= 400 ? Result.ProtocolError : Result.Success;
-                    if (m_Code >= 400) m_Error = "HTTP/1.1 " + m_Code + " " + response.ReasonPhrase;
+                    if (code >= 400) m_Error = "HTTP/1.1 " + code + " " + response.ReasonPhrase;
                 }
             }
-            catch (OperationCanceledException) { m_Result = Result.ConnectionError; m_Error = m_Aborted ? "Request aborted" : "Request timeout"; }
-            catch (Exception e) { m_Result = Result.ConnectionError; m_Error = e.InnerException != null ? e.InnerException.Message : e.Message; }
+            catch (OperationCanceledException) { m_Error = "Request aborted"; }
+            catch (Exception e) { m_Error = e.InnerException != null ? e.InnerException.Message : e.Message; }
             m_Finished = true;
         }
 
@@ -91,16 +76,12 @@ namespace UnityEngine.Networking
             m_Op.m_Progress = m_Progress;
             if (!m_Finished) return;
             EngineHost.FrameUpdate -= Poll;
-            responseCode = m_Code;
             error = m_Error;
-            result = m_Result;
             if (downloadHandler != null) downloadHandler.m_Data = m_Data;
-            isDone = true;
             m_Op.Finish();
         }
 
-        public void Abort() { m_Aborted = true; m_Cancel.Cancel(); }
-        public void Dispose() { if (!m_Finished) Abort(); }
+        public void Abort() { m_Cancel.Cancel(); }
     }
 }
 

@@ -65,8 +65,8 @@ namespace UnityEngine
     {
         public struct MinMaxGradient
         {
-            public Color colorMin, colorMax;
-            public MinMaxGradient(Color color) { colorMin = colorMax = color; }
+            public Color colorMax;
+            public MinMaxGradient(Color color) { colorMax = color; }
             public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
         }
 

@@ -136,7 +136,6 @@ namespace UnityEngine.SceneManagement
             if (SceneLoader.Check(sceneName)) SceneLoader.ops.Add(new SceneOp { name = sceneName, mode = mode, sync = true });
         }
 
-        public static AsyncOperation LoadSceneAsync(string sceneName) => LoadSceneAsync(sceneName, LoadSceneMode.Single);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {
             if (!SceneLoader.Check(sceneName)) return null;

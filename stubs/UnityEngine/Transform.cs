@@ -1,11 +1,10 @@
 // Stand-in for UnityEngine's Transform and RectTransform (Unity engine is not available here): hierarchy, siblings, local and world values composed through parents, simple rect formulas.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 m_LocalPosition;
         internal Quaternion m_LocalRotation = Quaternion.identity;
@@ -18,7 +17,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
         public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
         public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
-        public Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
         public Vector3 position
         {
             get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
@@ -46,7 +44,6 @@ namespace UnityEngine
         }
         internal static float Div(float a, float b) => b == 0 ? 0 : a / b;
         public void Rotate(Vector3 eulers) => m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulers);
-        public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle));
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
         public Transform root => m_Parent == null ? this : m_Parent.root;
@@ -61,7 +58,6 @@ namespace UnityEngine
                 if ((t = t.m_Children.Find(c => c.m_GameObject.m_Name == part)) == null) return null;
             return t;
         }
-        public IEnumerator GetEnumerator() { for (int i = 0; i < m_Children.Count; i++) yield return m_Children[i]; }
 
         public int GetSiblingIndex() => m_Parent != null ? m_Parent.m_Children.IndexOf(this) : m_GameObject.m_Scene?.roots.IndexOf(m_GameObject) ?? 0;
         public void SetSiblingIndex(int index)

@@ -24,15 +24,13 @@ namespace UnityEngine.UI
         public virtual void SetAllDirty() { }
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         string m_Text = "";
         public virtual string text { get { return m_Text; } set { m_Text = value; } }
     }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         Sprite m_Sprite;
         float m_FillAmount = 1;
@@ -52,7 +50,6 @@ namespace UnityEngine.UI
         public float verticalNormalizedPosition { get { return m_Normalized.y; } set { m_Normalized.y = value; } }
     }
 
-    public abstract class LayoutGroup : MonoBehaviour { }
-    public class HorizontalLayoutGroup : LayoutGroup { }
+    public class HorizontalLayoutGroup : MonoBehaviour { }
     public class ContentSizeFitter : MonoBehaviour { }
 }
