@@ -7,8 +7,10 @@ public class BeatNote
     public AudioClip Clip;
     public float Offset;
 
-    // Plays the clip on source so that its beat sounds delay seconds from now; the wait runs on
-    // host, so stopping or destroying host drops the note.
+    /// <summary>
+    /// Plays the clip on source so that its beat sounds delay seconds from now; the wait runs on
+    /// host, so stopping or destroying host drops the note.
+    /// </summary>
     public void PlayNote(MonoBehaviour host, AudioSource source, float delay)
     {
         host.StartCoroutine(FuncGO.delayCoroutine(() => source.PlayOneShot(Clip), delay - Offset));

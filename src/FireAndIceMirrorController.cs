@@ -1,8 +1,10 @@
 using System;
 using UnityEngine;
 
-// Mirrored pair shown while a presubbeat tile counts: one ball on CenterPosition, the other at
-// TorqueRadius toward RotatePosition, springing SpringAngle forward and back on each beat.
+/// <summary>
+/// Mirrored pair shown while a presubbeat tile counts: one ball on CenterPosition, the other at
+/// TorqueRadius toward RotatePosition, springing SpringAngle forward and back on each beat.
+/// </summary>
 public class FireAndIceMirrorController : MonoBehaviour
 {
     public Transform Fire;
@@ -37,7 +39,9 @@ public class FireAndIceMirrorController : MonoBehaviour
         UpdateUI();
     }
 
-    // Out in the turning direction at about the turning speed, then back, in 2 * SpringDuration.
+    /// <summary>
+    /// Out in the turning direction at about the turning speed, then back, in 2 * SpringDuration.
+    /// </summary>
     public void AnimateSpring()
     {
         SpringAction = TweenAction.addTweenAction(gameObject, (float value) =>

@@ -2,8 +2,10 @@ using UnityEngine;
 
 namespace GALBENO.IceAndFire
 {
-    // Count-in clock of a run: BeginGame stamps the begin of play, and the count is complete once
-    // the game has started and BeatStartTime has passed since then, so the first beat is reached.
+    /// <summary>
+    /// Count-in clock of a run: BeginGame stamps the begin of play, and the count is complete once
+    /// the game has started and BeatStartTime has passed since then, so the first beat is reached.
+    /// </summary>
     public class StartCountController
     {
         public float BeatStartTime;
@@ -20,7 +22,9 @@ namespace GALBENO.IceAndFire
             BeginTime = Time.time;
         }
 
-        // offset is not needed here: an immortal start calls this after the first beat.
+        /// <summary>
+        /// offset is not needed here: an immortal start calls this after the first beat.
+        /// </summary>
         public void StartGame(float offset)
         {
             Started = true;

@@ -1,8 +1,10 @@
 using UnityEngine;
 
-// Gives the TrackPlayController its track. In Gameplay the loaded chart is instantiated under this
-// object, which sits directly under the TrackPlayController; tutorial lessons and the calibrate
-// demo keep the track set in their template.
+/// <summary>
+/// Gives the TrackPlayController its track. In Gameplay the loaded chart is instantiated under this
+/// object, which sits directly under the TrackPlayController; tutorial lessons and the calibrate
+/// demo keep the track set in their template.
+/// </summary>
 public class LevelInitializer : TrackPlayChild
 {
     public TrackController Track;

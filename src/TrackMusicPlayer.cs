@@ -2,15 +2,19 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
 
-// Plays the track's background music in step with the balls: clip time is
-// BackgroundAudio.Offset plus the track time, where tile i's footprint is at its FootprintTime.
+/// <summary>
+/// Plays the track's background music in step with the balls: clip time is
+/// BackgroundAudio.Offset plus the track time, where tile i's footprint is at its FootprintTime.
+/// </summary>
 public class TrackMusicPlayer : TrackPlayChild
 {
     public AudioSource BackgroundAudioSource;
     public UnityEvent OnMusicDataLoaded = new UnityEvent();
 
-    // The event is raised on a later frame, as loading audio takes frames, so listeners added
-    // right after Init still hear it.
+    /// <summary>
+    /// The event is raised on a later frame, as loading audio takes frames, so listeners added
+    /// right after Init still hear it.
+    /// </summary>
     public void Init()
     {
         StartCoroutine(Load());
@@ -23,8 +27,10 @@ public class TrackMusicPlayer : TrackPlayChild
         OnMusicDataLoaded.Invoke();
     }
 
-    // The track time is read from the balls' clock, which already holds offset (the phase of an
-    // immortal start); a negative clip time delays the start. Calibrate plays the music earlier.
+    /// <summary>
+    /// The track time is read from the balls' clock, which already holds offset (the phase of an
+    /// immortal start); a negative clip time delays the start. Calibrate plays the music earlier.
+    /// </summary>
     public void Play(float offset)
     {
         FireAndIceController fireAndIce = main.FireAndIce;
@@ -45,7 +51,9 @@ public class TrackMusicPlayer : TrackPlayChild
         BackgroundAudioSource.UnPause();
     }
 
-    // Fades the music out over duration, then stops it and restores the volume.
+    /// <summary>
+    /// Fades the music out over duration, then stops it and restores the volume.
+    /// </summary>
     public void Stop(float duration)
     {
         float volume = BackgroundAudioSource.volume;

@@ -58,7 +58,6 @@ namespace DG.Tweening
 
     public static class TweenExtensions
     {
-        public static void Play(this Tween t) { if (t.active) t.playing = true; }
         public static void Pause(this Tween t) { t.playing = false; }
         public static void Restart(this Tween t) { if (!t.active) return; t.DoRewind(); t.playing = true; }
     }

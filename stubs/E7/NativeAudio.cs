@@ -1,4 +1,4 @@
-// Stand-in for the E7 Native Audio plug-in (device audio, not available here): keeps what is loaded and played; no sound output.
+// Stand-in for the E7 Native Audio plug-in (device audio, not available here): initializes; loading, preparing and playing make no sound.
 namespace E7.Native
 {
     public static class NativeAudio

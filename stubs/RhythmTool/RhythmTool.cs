@@ -1,5 +1,5 @@
-// Stand-in for the RhythmTool plug-in (not available here): analyses the clip's samples (FFT band magnitudes, spectral-flux
-// onsets, beats from the flux autocorrelation) and follows playback through an AudioSource. Beat is src/Beat.cs.
+// Stand-in for the RhythmTool plug-in (not available here): analyses the clip's samples (FFT band magnitudes, spectral flux,
+// beats from the flux autocorrelation) and follows playback through an AudioSource. Beat is src/Beat.cs.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
