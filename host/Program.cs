@@ -42,7 +42,7 @@ public class Commands
     class Rule { public Type Type; public FieldInfo Field; public object Value; public HashSet<object> Done = new HashSet<object>(); }
     readonly List<Rule> rules = new List<Rule>();
 
-    public Commands() { EngineHost.FrameUpdate += ApplyRules; }
+    public Commands() { EngineHost.FrameUpdate += ApplyRules; EngineHost.BeforeAwake += ApplyRules; }
 
     public bool Run(string line)
     {
@@ -104,7 +104,7 @@ public class Commands
         Console.WriteLine(words[0] + " = " + Show(member is FieldInfo fi ? fi.GetValue(owner) : ((PropertyInfo)member).GetValue(owner)));
     }
 
-    // "Type.field value": sets a serialized field on every instance now and on later ones (the inspector), then OnValidate.
+    // "Type.field value": sets a serialized field on every instance now and on later ones before their Awake (the inspector), then OnValidate.
     void Set(string rest)
     {
         int sp = rest.IndexOf(' ');
@@ -240,6 +240,7 @@ public class Commands
             return Resources.Load(s, t);
         }
         if (t.IsPrimitive) return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+        if (t == typeof(Vector3)) { var v = s.Trim('(', ')').Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray(); return new Vector3(v[0], v[1], v[2]); }
         throw new Exception("can't read " + t.Name);
     }
 

@@ -17,6 +17,7 @@ namespace UnityEngine
         public static void Step() => EngineCore.Step();
         public static void Run(float seconds) { double end = EngineCore.unscaledTime + seconds - 1e-6; while (EngineCore.unscaledTime < end) Step(); }
         public static event Action FrameUpdate;
+        public static Action BeforeAwake;
         public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string DataPath { get { return s_DataPath; } set { s_DataPath = value; PlayerPrefs.Reload(); } }
         public static bool EditMode;
@@ -185,7 +186,7 @@ namespace UnityEngine
 
         static void Wake(MonoBehaviour b)
         {
-            if (!b.m_Awoken) { b.m_Awoken = true; Send(b, Msg.Awake); }
+            if (!b.m_Awoken) { b.m_Awoken = true; EngineHost.BeforeAwake?.Invoke(); Send(b, Msg.Awake); }
             if (b.m_Enabled && !b.m_OnEnabled && !b.m_Destroyed && b.m_GameObject.activeInHierarchy) { b.m_OnEnabled = true; Send(b, Msg.OnEnable); }
         }
 

@@ -246,6 +246,27 @@ public class PlayTests : GameTest
         Assert.Equal(17, Keys);
     }
 
+    // Job 23: the app sent to the background during a play.
+    [Fact]
+    public void AppInTheBackgroundPausesThePlayResumeGoesOnAFinishedPlayIsNotPaused()
+    {
+        var g = Play(auto: true);
+        var f = g.PlayController.FireAndIce;
+        Until(() => f.Tile.Index == 2);
+        EngineHost.ApplicationPause(true);
+        float angle = f.RotateAngle;
+        Wait(2);
+        Assert.True(g.Pausing);
+        Assert.Equal(2, f.Tile.Index);
+        Assert.Equal(angle, f.RotateAngle);
+
+        g.Resume();
+        Until(() => g._DoneGame);
+        Assert.Equal(1000000, Score(g));
+        EngineHost.ApplicationPause(true);
+        Assert.False(g.Pausing);
+    }
+
     [Fact]
     public void ScoreAndRankFormulas()
     {
