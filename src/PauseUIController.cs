@@ -13,4 +13,11 @@ public class PauseUIController : MonoBehaviour
         gameObject.SetActive(true);
         GameplayController.i.Pause();
     }
+
+    // The pause screen's resume button.
+    public void ResumeButton()
+    {
+        gameObject.SetActive(false);
+        GameplayController.i.Resume();
+    }
 }

@@ -248,7 +248,7 @@ public class PlayTests : GameTest
 
     // Job 23: the app sent to the background during a play.
     [Fact]
-    public void AppInTheBackgroundPausesThePlayResumeGoesOnAFinishedPlayIsNotPaused()
+    public void AppInTheBackgroundPausesThePlayResumeButtonHidesItAndGoesOnAFinishedPlayIsNotPaused()
     {
         var g = Play(auto: true);
         var f = g.PlayController.FireAndIce;
@@ -260,7 +260,8 @@ public class PlayTests : GameTest
         Assert.Equal(2, f.Tile.Index);
         Assert.Equal(angle, f.RotateAngle);
 
-        g.Resume();
+        g.PauseUI.ResumeButton();
+        Assert.False(g.PauseUI.gameObject.activeSelf);
         Until(() => g._DoneGame);
         Assert.Equal(1000000, Score(g));
         EngineHost.ApplicationPause(true);
