@@ -18,8 +18,7 @@ public class BoundaryLiveSpectrumController : MonoBehaviour
 
 	/// <summary>
 	/// Tiles are spread evenly from StartTop to EndTop and shifted by Normalized, wrapping past the
-	/// end. With 3 tiles and an offset of 0.25 they sit at 0.25, 0.75 and 0.0. There must be at
-	/// least 2 tiles, or the spacing divides by zero.
+	/// end. With 4 tiles and an offset of 0.25 they sit at 0.25, 0.5, 0.75 and 0.0.
 	/// </summary>
 	public void SetPosition(BoundaryLiveSpectrumTileController[] Tiles, float Normalized)
 	{
@@ -27,7 +26,7 @@ public class BoundaryLiveSpectrumController : MonoBehaviour
 		Vector3 position2 = this.EndTop.position;
 		for (int i = 0; i < Tiles.Length; i++)
 		{
-			float num = Normalized + (float)i / (float)(Tiles.Length - 1);
+			float num = Normalized + (float)i / (float)Tiles.Length;
 			num %= 1f;
 			Tiles[i].transform.position = Vector3.Lerp(position, position2, num);
 		}

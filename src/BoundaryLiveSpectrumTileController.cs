@@ -9,9 +9,8 @@ public class BoundaryLiveSpectrumTileController : MonoBehaviour
 
 	public void SetSpectrum(float Normalized)
 	{
-		// The arguments are (value, min, max), so the height is StartScale.y clamped into the
-		// range MaxScale to Normalized.
-		this.Image.localScale = new Vector3(this.StartScale.x, Mathf.Clamp(this.StartScale.y, this.MaxScale, Normalized), 1f);
+		// The height goes from StartScale.y at 0 to MaxScale at 1.
+		this.Image.localScale = new Vector3(this.StartScale.x, Mathf.Lerp(this.StartScale.y, this.MaxScale, Normalized), 1f);
 	}
 
 	public float MaxScale;

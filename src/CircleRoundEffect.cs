@@ -30,6 +30,8 @@ public class CircleRoundEffect : MonoBehaviour
     /// </summary>
     public void Beat(float[] Spectrums)
     {
+        // Shrinks still running from the last beat would overwrite the new radii.
+        StopAllCoroutines();
         // The last point takes no angle slot because it is pinned to the first point to close the
         // loop, so point.Length must be at least 2.
         float deltaAngel = 6.2831855f / (point.Length - 1); //Dividing 360 degrees between the points and getting an angle between every member here.

@@ -41,6 +41,12 @@ public class CoinViewController : MonoBehaviour
         {
             applyView(Mathf.RoundToInt(value));
         }, new Vector2(cMenh, cUotMo), cMenh >= cUotMo ? 0.0f : duration);
+        if (delay > 0)
+        {
+            // The count-up waits out the delay paused.
+            action.Pause();
+            StartCoroutine(FuncGO.delayCoroutine(action.Resume, delay));
+        }
     }
 
     private string coinToString(long coin)
@@ -70,7 +76,7 @@ public class CoinViewController : MonoBehaviour
         CoinViewController[] coinViewControllers = FindObjectsOfType<CoinViewController>();
         foreach (CoinViewController controller in coinViewControllers)
         {
-            controller.UpdateUI();
+            controller.UpdateUI(delay, duration);
         }
     }
 }

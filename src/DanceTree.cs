@@ -468,10 +468,11 @@ public class DanceTree
                 }, (track) =>
                 {
                     Prefab = track;
+                    // Full progress once the load has finished.
+                    onLoading(1);
                     onDone(Prefab != null, "");
                     UnityEngine.Object.Destroy(blank.gameObject);
                 }));
-                onLoading(1);
                 return;
             }
 
@@ -512,10 +513,11 @@ public class DanceTree
                     }
                 };
 
+                // The time-out is reported once, by onDestroy below.
                 download.onTimeOut += () =>
                 {
                     UnityEngine.Object.Destroy(download.gameObject);
-                    onDone(false, "Time out");
+                    error = "Time out";
                 };
 
                 // The outcome is acted on only when the download object is destroyed, so success

@@ -46,8 +46,8 @@ public class DataExample : MonoBehaviour {
         {
             // Takes the current frame and adds the iteration
             // If its the 3rd frame in the loop, it'll be currentFrame + 2
-            // rhythmTool.totalFrames it to keep it from exceeding the rhythmTool's analysis arrays
-            int frameToCheck = Mathf.Min( rhythmTool.currentFrame + i, rhythmTool.totalFrames);
+            // rhythmTool.totalFrames - 2 keeps it and the next frame read below inside the rhythmTool's analysis arrays
+            int frameToCheck = Mathf.Min( rhythmTool.currentFrame + i, rhythmTool.totalFrames - 2);
 
             // Positioning vectors for use in Debug.DrawLine, just so you can see it
             // rhythmTool.interpolation is used to smoothen out the audio

@@ -30,8 +30,9 @@ public class FireAndIceAutomaticPlay : MonoBehaviour
                     for (int j = 0; j < Track.Tiles[i].PreSubbeat; j++)
                     {
                         // Delays are spaced evenly from delayLength to curTime. With PreSubbeat 3,
-                        // they are 3, 3.5 and 4, so the last one lands on the hit.
-                        float delayTime = Mathf.Lerp(delayLength, curTime, (float)j / ((float)Track.Tiles[i].PreSubbeat - 1));
+                        // they are 3, 3.5 and 4, so the last one lands on the hit; a single one is
+                        // the hit.
+                        float delayTime = Mathf.Lerp(delayLength, curTime, Track.Tiles[i].PreSubbeat > 1 ? (float)j / ((float)Track.Tiles[i].PreSubbeat - 1) : 1);
                         if (j == Track.Tiles[i].PreSubbeat - 1)
                         {
                             // The last sub-beat is the hit itself, so it records the footprint and

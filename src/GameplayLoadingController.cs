@@ -55,6 +55,8 @@ public class GameplayLoadingController : MonoBehaviour
 
     public void Hide()
     {
+        // A pending pop-in from Show must not bring the spinner back once hidden.
+        StopAllCoroutines();
         // The "hide" integer chooses the animator's exit: 1 here, 2 in HideBackground.
         anim.SetInteger("hide", 1);
         SpineAnimation.AnimationState.ClearTracks();
@@ -68,6 +70,7 @@ public class GameplayLoadingController : MonoBehaviour
 
     public void HideBackground()
     {
+        StopAllCoroutines();
         anim.SetInteger("hide", 2);
 
         SpineAnimation.AnimationState.ClearTracks();

@@ -53,8 +53,6 @@ public class LevelBundleDownloadController : MonoBehaviour
                 if ((DateTime.Now - startTime).TotalSeconds > TimeOut)
                 {
                     request.Abort();
-                    // The time-out is the outcome, so destroying this object reports nothing more.
-                    onDestroy = null;
                     if (onTimeOut != null)
                         onTimeOut();
                     yield break;

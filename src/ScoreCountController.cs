@@ -110,6 +110,9 @@ public class ScoreCountController : MonoBehaviour
 					Great++;
 				else
 					Bad++;
+				// The perfect streak and best combo carry over as AddScore counts them.
+				ComboCount = InitScoresValue[i].type == ScoreType.Perfect ? ComboCount + 1 : 0;
+				BestCombo = Mathf.Max(ComboCount, BestCombo);
 			}
 			InitScoresValue = null;
 			UpdateScoreView();

@@ -58,6 +58,8 @@ public class SelectSongBackgroundMusicController : MonoBehaviour {
 
             Song.StopMusic(Duration);
             lastSong = Song;
+            // The fading instance is no longer current, so the same clip asked again starts anew.
+            Song = null;
         }
     }
 }

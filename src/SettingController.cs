@@ -171,7 +171,7 @@ public class SettingController : MonoBehaviour
                     {
                         SelectAlbumController.i.Show();
                     };
-                    SelectAlbumController.OnAwaked = () =>
+                    SelectAlbumController.OnAwaked += () =>
                     {
                         SelectAlbumController.i.CoverAll.SetBackground(BackgroundImage.sprite);
                     };

@@ -15,6 +15,7 @@ public class ShopTabsController : MonoBehaviour
     public TabContent[] Contents;
 
     private int TabID;
+    private System.Collections.IEnumerator SwitchShowCoroutine;
 
     [NonSerialized]
     public ShopContentChild CurrentShop;
@@ -89,7 +90,9 @@ public class ShopTabsController : MonoBehaviour
             return;
         }
 
-        StopAllCoroutines();
+        // Cancels only a pending switch-in; the staggered button Show calls of Show keep running.
+        if (SwitchShowCoroutine != null)
+            StopCoroutine(SwitchShowCoroutine);
 
         // TabID still holds the old tab here; it is updated only at the end.
         Contents[TabID].Button.Active(false);
@@ -106,9 +109,10 @@ public class ShopTabsController : MonoBehaviour
         CurrentShop = NewShop;
 
         // Starts the new tab 0.2 s later so it enters while the old one is still leaving.
-        StartCoroutine(FuncGO.delayCoroutineRealtime(()=> {
+        SwitchShowCoroutine = FuncGO.delayCoroutineRealtime(()=> {
             NewShop.SwitchShow();
-        }, 0.2f));
+        }, 0.2f);
+        StartCoroutine(SwitchShowCoroutine);
 
 
         TabID = tabID;

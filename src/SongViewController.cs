@@ -57,9 +57,10 @@ public class SongViewController : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        // Execute on main
-        while (ExecuteOnMainThread.Count > 0)
-            ExecuteOnMainThread.Dequeue().Invoke();
+        // Execute on main; the queue is locked because callbacks may enqueue from another thread.
+        lock (ExecuteOnMainThread)
+            while (ExecuteOnMainThread.Count > 0)
+                ExecuteOnMainThread.Dequeue().Invoke();
     }
 
     /// <summary>
@@ -346,6 +347,7 @@ public class SongViewController : MonoBehaviour
         UnityEvent unityEvent = new UnityEvent();
         unityEvent.AddListener(() =>
         {
+            lock (ExecuteOnMainThread)
             ExecuteOnMainThread.Enqueue(() =>
             {
                 GlobalFunction.ShowVideoReward(() =>

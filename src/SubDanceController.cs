@@ -73,13 +73,13 @@ public class SubDanceController : MonoBehaviour
     private void Update()
     {
         float deltaTime = Time.deltaTime;
-        // At most one speed change is used per frame, and only the first in the queue.
-        if (speedChanges.Count > 0 && FuncMath.isBeetween(speedChanges[0].SpeedChangeTime, time, time + deltaTime))
+        // At most one speed change is used per frame, the first in the queue once its time is reached;
+        // one already passed (two in a frame, or a long frame) is applied at once.
+        if (speedChanges.Count > 0 && speedChanges[0].SpeedChangeTime <= time + deltaTime)
         {
             var speedChange = speedChanges[0];
             speedChanges.RemoveAt(0);
-            // A frame that applies a speed change does not move the notes.
-            UpdatePosition(deltaTime, speedChange.SpeedChangeTime - time, speedChange.SpeedScale);
+            UpdatePosition(deltaTime, Mathf.Max(0, speedChange.SpeedChangeTime - time), speedChange.SpeedScale);
         }
         else
         {
@@ -101,10 +101,13 @@ public class SubDanceController : MonoBehaviour
 
     void UpdatePosition(float deltaTime, float SpeedChangeTime, float SpeedScale)
     {
-        // Speed scales multiply, so changes add up: 2 then 0.5 brings it back to StartSpeed.
+        // Speed scales multiply, so changes add up: 2 then 0.5 brings it back to StartSpeed. The notes
+        // move at the old speed up to the change and at the new one for the rest of the frame.
         if (SpeedScale != 1)
         {
+            UpdatePosition(Speed * SpeedChangeTime);
             Speed *= SpeedScale;
+            UpdatePosition(Speed * (deltaTime - SpeedChangeTime));
         }
         else
         {

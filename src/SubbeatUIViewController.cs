@@ -23,6 +23,9 @@ public class SubbeatUIViewController : NumberCountViewChild
     public void SetValue(int value){
         // Clears every other count view but this one before showing the number.
         main.OnClearView(new MonoBehaviour[]{ this });
+        // A pending hide must not hide the number shown now.
+        if (HideCoroutine != null)
+            StopCoroutine(HideCoroutine);
         HideCoroutine = null;
         Number.text = value.ToString();
         Number.gameObject.SetActive(true);

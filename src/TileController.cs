@@ -365,9 +365,9 @@ public class TileController : TrackPlayChild
         { 
             Sprite nextTmpBg = main.SpriteBackground.sptBg2.sprite;
             // Picks album 0's backgrounds until the result differs from the sprite currently in
-            // sptBg2, so a change never repeats it. If that album can only return that one sprite,
-            // this loop never ends.
-            while (nextTmpBg == (nextTmpBg = SongList.danceTree.Albums[0].GetBackground())) { }
+            // sptBg2, so a change rarely repeats it; after 10 picks the last one is kept, so an
+            // album that can only return that one sprite does not hang the game.
+            for (int pick = 0; pick < 10 && nextTmpBg == (nextTmpBg = SongList.danceTree.Albums[0].GetBackground()); pick++) { }
             // An explicit nextBg on the tile overrides the random pick, but the random loop above
             // still runs first.
             if (nextBg)
@@ -377,9 +377,9 @@ public class TileController : TrackPlayChild
             main.SpriteBackground.ChangeBG(nextTmpBg, changeBackground, changeBgTime, changeBgAngle);
         }
 
-        // getTile(1) returns null on the last tile, so a zoom flag on the final tile throws here.
+        // getTile(1) returns null on the last tile, which has no next tile to zoom for.
         // The zoom only runs when the next tile is a jump.
-        if (isCameraZoom && getTile(1).Jump > 0)
+        if (isCameraZoom && getTile(1) != null && getTile(1).Jump > 0)
         {
             float zoomTime = 0.1f;
             if (getTile(1).Jump > 0)

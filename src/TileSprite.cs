@@ -189,9 +189,9 @@ public static class TileSprite
         else if (Type == TileController.TileType.Down)
             return FuncStr.parseColor("EF4C4D");
         else if (Type == TileController.TileType.ArrowUp)
-            return FuncStr.parseColor("eb4444");
-        else if (Type == TileController.TileType.ArrowDown)
             return FuncStr.parseColor("3a8fc4");
+        else if (Type == TileController.TileType.ArrowDown)
+            return FuncStr.parseColor("eb4444");
         else
             return FuncStr.parseColor("00D699");
     }

@@ -221,7 +221,7 @@ public class TrackController : MonoBehaviour
 		Tiles[0].NormalizedStartCircle = RepairFloat((180 - Tiles[0].TileDirection) / 360.0f);
 		// Fraction of a turn before the next tile: a next direction of 0 gives 0.5, of -90 gives
 		// 0.75.
-		Tiles[0].NormalizedRotateCircle = RepairFloat((180 - (lastIndex < 1 ? 0 : Tiles[1].TileDirection)) / 360.0f);
+		Tiles[0].NormalizedRotateCircle = RepairFloat((180 - (lastIndex < 1 ? 0 : RoundTo180(Tiles[1].TileDirection))) / 360.0f);
 		// Each FreeRotate adds a full turn, two half cycles, to the tile's time.
 		Tiles[0].TileDuration = Tiles[0].CycleDuration * Tiles[0].NormalizedRotateCircle + Tiles[0].HalfCycleDuration * Tiles[0].FreeRotate * 2;
 		Tiles[0].BeginTime = 0;
@@ -255,7 +255,7 @@ public class TrackController : MonoBehaviour
 			Tiles[i].TorqueSpeed = Tiles[i - 1].TorqueSpeed * Tiles[i].SpeedScale;
 
 			Tiles[i].NormalizedStartCircle = RepairFloat((180 - Tiles[i].TileDirection) / 360.0f);
-            Tiles[i].NormalizedRotateCircle = RepairFloat((180 - (i >= lastIndex ? 0 : Tiles[i + 1].TileDirection)) / 360.0f);
+            Tiles[i].NormalizedRotateCircle = RepairFloat((180 - (i >= lastIndex ? 0 : RoundTo180(Tiles[i + 1].TileDirection))) / 360.0f);
 			float preSubbeatDuration = 0;
 			if (Tiles[i].PreSubbeat > 0)
 				preSubbeatDuration = Tiles[i].HalfCycleDuration * Mathf.Max(1, Tiles[i].PreSubbeatDuration);
@@ -531,12 +531,12 @@ public class TrackController : MonoBehaviour
 		tileInfo.gameObject.SetActive(true);
 	}
 	/// <summary>
-	/// Folds angles into about [-180, 180]: 270 becomes -90 and -270 becomes 90; values inside the
-	/// range pass through.
+	/// Folds angles into [-180, 180]: 270 becomes -90, -270 becomes 90 and 360 becomes 0; values
+	/// inside the range pass through.
 	/// </summary>
 	public float RoundTo180( float _Angle)
     {
-        float newAngle = _Angle;
+        float newAngle = _Angle % 360;
 		if (newAngle > 180)
 		{
 			newAngle = (newAngle % 360) - 360;

@@ -42,6 +42,14 @@ public class TrackCopie : MonoBehaviour
 		ToTrack.Seek = Origin.Seek;
 		ToTrack.ShowTileNumber = Origin.ShowTileNumber;
 
+		// The tiles of an earlier copy leave the track now and are destroyed at the end of the
+		// frame (OnValidate may not destroy at once), so the copy replaces them.
+		foreach (TileController Old in ToTrack.GetComponentsInChildren<TileController>(true))
+		{
+			Old.gameObject.SetActive(false);
+			StartCoroutine(Destroy(Old.gameObject));
+		}
+
 		List<TileController> Tiles = new List<TileController>();
 
 		for (int i = 0; i < Origin.Tiles.Length; i++)

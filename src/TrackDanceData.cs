@@ -26,9 +26,9 @@ public class TrackDanceData{
                     for (int preSubbeatIndex = 0;preSubbeatIndex<Track.Tiles[i].PreSubbeat;preSubbeatIndex++)
                     {
                         TileController tile = Track.Tiles[i];
-                        // Sub-beats are spread evenly from BeginTime to the footprint.
-                        // PreSubbeat==1 divides 0 by 0, giving NaN.
-                        float presubbeatTime = Mathf.Lerp(minTime, Position, ((float)(preSubbeatIndex)/(float)(Track.Tiles[i].PreSubbeat-1)));
+                        // Sub-beats are spread evenly from BeginTime to the footprint; a single
+                        // one is the last, on the footprint.
+                        float presubbeatTime = Mathf.Lerp(minTime, Position, Track.Tiles[i].PreSubbeat > 1 ? ((float)(preSubbeatIndex)/(float)(Track.Tiles[i].PreSubbeat-1)) : 1);
                         Beat beat = new Beat()
                         {
                             Time = presubbeatTime,

@@ -159,6 +159,8 @@ public class TutorialSceneController : MonoBehaviour
 			{
 				this.TrackGuideDescription[lessonID].Hide();
 				int NextLesson = lessonID + 1;
+				// A checkpoint of this lesson does not carry over: the next lesson starts at its top.
+				this.seek = 0;
 				this.PlayLesson(NextLesson, false);
 				// The next lesson's description appears 0.4 s after that lesson is created.
 				base.StartCoroutine(FuncGO.delayCoroutine(delegate

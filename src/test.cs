@@ -18,6 +18,8 @@ public class test : MonoBehaviour
         if (Input.GetKeyDown("space"))
         {
             shakeCamEffect.duration = du;
+            // The tween is built with the duration it had; it is rebuilt so the new one is used.
+            shakeCamEffect.RecreateTween();
             shakeCamEffect.DORestartById("shake_cam");
         }
     }

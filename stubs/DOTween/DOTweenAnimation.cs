@@ -22,6 +22,13 @@ namespace DG.Tweening
 
         void Start()
         {
+            RecreateTween();
+        }
+
+        // Kills the built tween and builds it anew from the current fields, paused unless autoPlay.
+        public void RecreateTween()
+        {
+            if (tween != null) tween.Kill();
             CreateTween();
             if (!autoPlay && tween != null) tween.Pause();
         }
@@ -35,7 +42,6 @@ namespace DG.Tweening
         public void DORestart()
         {
             if (tween == null || tween.target != (object)this || !tween.active) { CreateTween(); return; }
-            tween.duration = duration;
             tween.Restart();
         }
 

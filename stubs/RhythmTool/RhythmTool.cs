@@ -13,7 +13,6 @@ public class AnalysisData
 public class RhythmTool : MonoBehaviour
 {
     public const int frameSpacing = 1024;
-    const int lookAhead = 2;
 
     public event Action SongLoaded;
     public AnalysisData low = new AnalysisData(), mid = new AnalysisData(), high = new AnalysisData(), all = new AnalysisData();
@@ -63,7 +62,7 @@ public class RhythmTool : MonoBehaviour
     {
         if (!songLoaded) return;
         AnalysisData[] bands = { low, mid, high };
-        for (int i = 0; i < 100 && currentFrame + i < totalFrames; i++)
+        for (int i = 0; i < 100 && currentFrame + i + 1 < totalFrames; i++)
         {
             int f = currentFrame + i;
             for (int b = 0; b < bands.Length; b++)
@@ -78,7 +77,7 @@ public class RhythmTool : MonoBehaviour
         float[] data = new float[n * channels];
         clip.GetData(data, 0);
         totalFrames = n / frameSpacing;
-        int frames = totalFrames + lookAhead, half = frameSpacing / 2;
+        int frames = totalFrames, half = frameSpacing / 2;
         float binHz = (float)clip.frequency / frameSpacing;
         var bands = new (AnalysisData data, int from, int to)[]
         {

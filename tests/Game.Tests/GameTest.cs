@@ -49,6 +49,16 @@ public abstract class GameTest : IDisposable
             .Where(t => t.enabled && !string.IsNullOrEmpty(t.text)).Select(t => t.text).ToList();
     }
 
+    // What the game prints (the engine logs exceptions from scripts there).
+    protected static string Output(Action run)
+    {
+        var old = Console.Out;
+        var w = new StringWriter();
+        Console.SetOut(w);
+        try { run(); } finally { Console.SetOut(old); }
+        return w.ToString();
+    }
+
     public void Dispose()
     {
         EngineHost.Reset();

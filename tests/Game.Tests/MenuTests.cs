@@ -97,6 +97,20 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void TutorialNextLessonStartsAtItsTopAfterACheckpointRetry()
+    {
+        Start(); Tap(); Wait(3);
+        var tut = TutorialSceneController.i;
+        tut.Lessons[0].LevelInitializer.Track.transform.Find("Tile 3").GetComponent<TileController>().CheckPoint = true;
+        tut.PlayLesson(0);
+        Play(8, 5); // falls past tile 5, back to the checkpoint
+        Assert.Equal(3, TrackPlayController.i.Track.Seek);
+        int seek = -1;
+        Play(12, 99, () => { if (seek < 0 && tut.CurrentLessonID == 1) seek = TrackPlayController.i.Track.Seek; });
+        Assert.Equal(0, seek);
+    }
+
+    [Fact]
     public void AlbumSelectionShowsLockStateAndOpensAnAlbum()
     {
         SongList.danceTree.Albums[1].status = DanceTree.Album.AlbumStatus.Locked;
@@ -172,6 +186,12 @@ public class MenuTests : GameTest
         rows = Rows();
         Assert.Equal("5", rows[0].RateText.text);
         Assert.True(Shown(rows[0].BlankSong));
+
+        SelectSongController.i.BackgroundMusic.StopMusic(0.5f);
+        v.SetMode(true); // the same preview asked again while it fades out
+        Wait(1.5f);
+        music = SelectSongController.i.BackgroundMusic.GetComponentsInChildren<AudioSource>().Last();
+        Assert.True(music.isPlaying && music.volume > 0);
     }
 
     [Fact]

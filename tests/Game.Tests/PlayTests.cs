@@ -80,8 +80,9 @@ public class PlayTests : GameTest
     [Fact]
     public void PlayingByHandSpendsAKeyCountsInJudgesTapsAndHoldsAndCompletes()
     {
+        Resources.Load<TrackController>("worthatry.e").transform.Find("Tile 8").GetComponent<TileController>().isCameraZoom = true; // no next tile to zoom for
         var g = Play(1); // Worth A Try, easy: tile 4 is reached by releasing a hold begun on tile 3
-        Assert.Equal(new[] { "99%", "100%" }, Loading.Distinct());
+        Assert.Equal(new[] { "0%", "99%", "100%" }, Loading.Distinct());
         Assert.Equal(19, Keys);
         At(-500);
         Assert.Contains("3", Texts());
@@ -99,7 +100,7 @@ public class PlayTests : GameTest
         At(0); EngineHost.SetMouseButton(0, true); EngineHost.Step(); // press on tile 3's beat and hold
         At(0); EngineHost.SetMouseButton(0, false); EngineHost.Step(); // release on tile 4's
         Assert.Equal(4, g.PlayController.FireAndIce.Tile.Index);
-        Hit(25, 0, 0, 0);
+        Assert.DoesNotContain("Exception", Output(() => Hit(25, 0, 0, 0)));
         var s = g.ScoreCount;
         Assert.Equal(new[] { 6, 1, 1, 3 }, new[] { s.Perfect, s.Great, s.Bad, s.BestCombo });
         Assert.Equal("3", g.PerfectCount.text.text); // the perfect streak on screen
@@ -121,6 +122,35 @@ public class PlayTests : GameTest
     }
 
     [Fact]
+    public void StripKeepsTimeThroughSpeedChanges()
+    {
+        UntilDoneWithTheStripOnTheBeat(Play(auto: true)); // Unity, easy: tiles 5 and 7 change the speed
+    }
+
+    [Fact]
+    public void StripPlacesASinglePreSubbeatOnItsFootprint()
+    {
+        Resources.Load<TrackController>("unity.h").transform.Find("Tile 5").GetComponent<TileController>().PreSubbeat = 1;
+        var g = Play(hard: true);
+        var notes = g.SubDance.notes; // one a tile from tile 1
+        var tiles = g.PlayController.Track.Tiles;
+        Assert.Equal(tiles[6].FootprintTime - tiles[5].FootprintTime, notes[5].Info.Time - notes[4].Info.Time, 4);
+    }
+
+    [Fact]
+    public void SubbeatCountShownAfterAHideStaysShown()
+    {
+        var g = Play(auto: true);
+        Until(() => g.PlayController.FireAndIce.Tile.Index == 2);
+        g.SubbeatCount.SetValue(2);
+        g.SubbeatCount.Hide(0.5f);
+        Wait(0.2f);
+        g.SubbeatCount.SetValue(1);
+        Wait(0.5f);
+        Assert.True(g.SubbeatCount.Number.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void SaveMeContinuesFromTheLastCheckpointForAKey()
     {
         var g = Play(); // Unity, easy: tile 4 is a checkpoint
@@ -135,6 +165,7 @@ public class PlayTests : GameTest
         Hit(0);
         Assert.Equal(5, g.PlayController.FireAndIce.Tile.Index);
         Assert.Equal(5, g.ScoreCount.Perfect);
+        Assert.Equal(5, g.ScoreCount.BestCombo); // the streak before the checkpoint goes on
     }
 
     [Fact]
@@ -266,6 +297,31 @@ public class PlayTests : GameTest
         Assert.Equal(1000000, Score(g));
         EngineHost.ApplicationPause(true);
         Assert.False(g.Pausing);
+    }
+
+    // The strip's arrow colours follow the speed: blue for speeding up, red for slowing down.
+    [Fact]
+    public void ArrowFootprintColoursMatchTheirSpeedChange()
+    {
+        Func<TileController.TileType, Color> c = TileSprite.GetFootPrintColor;
+        Assert.True(c(TileController.TileType.Up).b > c(TileController.TileType.Up).r);
+        Assert.True(c(TileController.TileType.ArrowUp).b > c(TileController.TileType.ArrowUp).r);
+        Assert.True(c(TileController.TileType.ArrowDown).r > c(TileController.TileType.ArrowDown).b);
+    }
+
+    // A turn of a full circle or more folds into [-180, 180], with the times of the plain turn.
+    [Fact]
+    public void TileTurnsBeyondAFullCircleFold()
+    {
+        var track = Resources.Load<TrackController>("unity.e");
+        track.CalculateParameter();
+        var plain = track.Tiles.Select(t => t.TileDuration).ToArray();
+        track.Tiles[1].TileDirection = 360;
+        track.Tiles[2].TileDirection = 90 + 360;
+        track.Tiles[3].TileDirection = -90 - 720;
+        track.CalculateParameter();
+        Assert.Equal(new[] { 0f, 90, -90 }, track.Tiles.Skip(1).Take(3).Select(t => t.TileDirection));
+        Assert.Equal(plain, track.Tiles.Select(t => t.TileDuration));
     }
 
     [Fact]

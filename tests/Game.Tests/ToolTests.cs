@@ -61,11 +61,11 @@ public class ToolTests : GameTest
         return Path.Combine(dir.FullName, "stubs", "songs");
     }
 
-    // Steps frames until done (downloads run on real threads), at most 10 s of wall time.
-    static void WaitUntil(Func<bool> done)
+    // Steps frames until done (downloads run on real threads), at most `seconds` of wall time.
+    static void WaitUntil(Func<bool> done, double seconds = 10)
     {
         var sw = Stopwatch.StartNew();
-        while (!done() && sw.Elapsed.TotalSeconds < 10) { EngineHost.Step(); Thread.Sleep(1); }
+        while (!done() && sw.Elapsed.TotalSeconds < seconds) { EngineHost.Step(); Thread.Sleep(1); }
     }
 
     static T Item<T>(int id) where T : MonoBehaviour
@@ -74,16 +74,6 @@ public class ToolTests : GameTest
     }
 
     static void Load(string scene, float wait) { Start(); SceneManager.LoadScene(scene); Wait(wait); }
-
-    // What the game prints (the engine logs exceptions from scripts there).
-    static string Output(Action run)
-    {
-        var old = Console.Out;
-        var w = new StringWriter();
-        Console.SetOut(w);
-        try { run(); } finally { Console.SetOut(old); }
-        return w.ToString();
-    }
 
     // Electric Vibes: a downloadable song (not built in), unlocked with coins, then Play.
     void PlayDownloadSong(string server)
@@ -125,6 +115,20 @@ public class ToolTests : GameTest
         Assert.Equal(200, CoinPref.getCoin());
         Assert.All(UnityEngine.Object.FindObjectsOfType<CoinViewController>(), v => Assert.Equal("200", v.text.text));
         Assert.All(UnityEngine.Object.FindObjectsOfType<PlayLifeViewController>(), v => Assert.Equal("5", v.text.text));
+    }
+
+    // A tab chosen while the tab buttons are still coming in leaves every button shown.
+    [Fact]
+    public void ShopTabChosenWhileTheButtonsComeInShowsThemAll()
+    {
+        Load("Select Album", 0.1f);
+        Find<CoinViewController>().ButtonClicked();
+        Wait(0.1f);
+        var tabs = Find<ShopTabsController>();
+        Find<ShopAnimationController>().ShowTabContent();
+        tabs.Contents[1].Button.ButtonClicked();
+        Wait(0.5f);
+        Assert.All(tabs.Contents, c => Assert.True(c.Button.SpineAnimation.enabled));
     }
 
     // Job 14.
@@ -266,14 +270,25 @@ public class ToolTests : GameTest
     [InlineData("none")]
     [InlineData("closed")]
     [InlineData("404")]
+    [InlineData("silent")]
     public void FailedDownloadShowsCantLoadAndSpendsNoKey(string server)
     {
+        var silent = new TcpListener(IPAddress.Loopback, 0); // takes connections and never answers: the 30 s time-out
+        silent.Start();
+        string log;
         using (var empty = server == "404" ? new SongServer(Path.Combine(Data, "empty")) : null)
         {
-            PlayDownloadSong(server == "none" ? null : server == "closed" ? "http://127.0.0.1:" + FreePort() + "/" : empty.Url);
-            WaitUntil(() => Find<CantLoadSongController>() != null);
+            string url = server == "none" ? null : server == "closed" ? "http://127.0.0.1:" + FreePort() + "/"
+                : server == "silent" ? "http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port + "/" : empty.Url;
+            log = Output(() =>
+            {
+                PlayDownloadSong(url);
+                WaitUntil(() => Find<CantLoadSongController>() != null, 35);
+                Wait(0.5f);
+            });
         }
-        Wait(0.5f);
+        silent.Stop();
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(log, "DownloadSongFailed"));
         Assert.Equal("Select Song", ActiveScene);
         Assert.Contains("Can't load the song", Texts());
         Assert.False(File.Exists(Path.Combine(Data, "song.electricvibes")));
@@ -321,7 +336,11 @@ public class ToolTests : GameTest
         var from = Resources.Load<TrackController>("unity.h");
         copie.Copy(from, track, Resources.Load<TileController>("Tile"));
         Wait(0.1f);
+        var laid = track.Tiles.Select(t => t.transform.localPosition).ToArray();
+        copie.Copy(from, track, Resources.Load<TileController>("Tile")); // again, as each inspector change does
+        Wait(0.1f);
         Assert.Equal(from.Tiles.Length, track.Tiles.Length);
+        Assert.Equal(laid, track.Tiles.Select(t => t.transform.localPosition));
         Assert.Equal("Tile 1", track.Tiles[0].name);
         Assert.Equal(from.AudioBPM, track.AudioBPM);
         Assert.NotEqual(track.Tiles[0].transform.position, track.Tiles[1].transform.position);
