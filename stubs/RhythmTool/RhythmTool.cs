@@ -77,14 +77,14 @@ public class RhythmTool : MonoBehaviour
         float[] data = new float[n * channels];
         clip.GetData(data, 0);
         totalFrames = n / frameSpacing;
-        int frames = totalFrames, half = frameSpacing / 2;
+        int half = frameSpacing / 2;
         float binHz = (float)clip.frequency / frameSpacing;
         var bands = new (AnalysisData data, int from, int to)[]
         {
             (low, 1, Bin(250, binHz, half)), (mid, Bin(250, binHz, half), Bin(2000, binHz, half)),
             (high, Bin(2000, binHz, half), Bin(8000, binHz, half)), (all, 1, half)
         };
-        foreach (var b in bands) { b.data.magnitude = new float[frames]; b.data.flux = new float[frames]; }
+        foreach (var b in bands) { b.data.magnitude = new float[totalFrames]; b.data.flux = new float[totalFrames]; }
 
         double[] re = new double[frameSpacing], im = new double[frameSpacing];
         float[] spec = new float[half], prev = new float[half];
