@@ -36,7 +36,7 @@ public static class Program
     }
 }
 
-// The host commands of design.md "Host": wait, call, set, add, scene, mouse, key, screen, tree, prefs, quit.
+// The host commands: wait, call, set, add, scene, mouse, key, screen, tree, prefs, quit.
 public class Commands
 {
     class Rule { public Type Type; public FieldInfo Field; public object Value; public HashSet<object> Done = new HashSet<object>(); }

@@ -147,7 +147,7 @@ namespace UnityEngine
             return copy;
         }
 
-        // Blank serialized fields after a scene builder or a prefab file (design.md "Serialized references").
+        // Blank serialized fields after a scene builder or a prefab file, in place of the scene and prefab files that are not here.
         internal static void FillBlanks(List<GameObject> roots)
         {
             var scope = new List<GameObject>();

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Rank = DanceTree.Song.SongRank;
 
-// Jobs 6-12 of design.md "Jobs": songs of album 0 played from the song list, and the rules they rest on.
+// Songs of album 0 played from the song list, and the rules they rest on.
 public class PlayTests : GameTest
 {
     static readonly List<string> Loading = new List<string>();
@@ -277,7 +277,7 @@ public class PlayTests : GameTest
         Assert.Equal(17, Keys);
     }
 
-    // Job 23: the app sent to the background during a play.
+    // The app sent to the background during a play.
     [Fact]
     public void AppInTheBackgroundPausesThePlayResumeButtonHidesItAndGoesOnAFinishedPlayIsNotPaused()
     {

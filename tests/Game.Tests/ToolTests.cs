@@ -12,7 +12,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 13-18 and 20-22 of design.md (shop, keys, settings, calibrate, calibrate tool, song download, tools) and their rules.
+// Shop, keys, settings, calibrate, calibrate tool, song download and the tools, and their rules.
 public class ToolTests : GameTest
 {
     // A static file server on a free loopback port (the host's --songs setting); a missing file answers 404.
@@ -86,7 +86,7 @@ public class ToolTests : GameTest
         Find<SongViewController>().PlayButton(false);
     }
 
-    // Job 13.
+    // Shop.
     [Fact]
     public void ShopGivesFreeKeysAndCoinsAndIsReachedFromThePopups()
     {
@@ -131,7 +131,7 @@ public class ToolTests : GameTest
         Assert.All(tabs.Contents, c => Assert.True(c.Button.SpineAnimation.enabled));
     }
 
-    // Job 14.
+    // Keys and coins.
     [Fact]
     public void KeysShowCountAndCountdownAndCoinsShowBalance()
     {
@@ -154,7 +154,7 @@ public class ToolTests : GameTest
         Assert.False(keys.countdown.timeCount.gameObject.activeSelf);
     }
 
-    // Job 15.
+    // Settings.
     [Fact]
     public void SettingsChangeAndSaveOptionsClearDataAndLeave()
     {
@@ -191,7 +191,7 @@ public class ToolTests : GameTest
         Assert.Equal("Tutorial", ActiveScene);
     }
 
-    // Job 16.
+    // Calibrate.
     [Fact]
     public void CalibrateLoopsTheDemoClapsAndEditsTheOffset()
     {
@@ -226,7 +226,7 @@ public class ToolTests : GameTest
         Assert.True(Find<TrackPlayController>().FireAndIce.ClapAudio.isPlaying);
     }
 
-    // Job 17.
+    // Calibrate tool.
     [Fact]
     public void CalibrateToolScrollsBeatTilesWithTheMusic()
     {
@@ -241,7 +241,7 @@ public class ToolTests : GameTest
         Assert.InRange(station.transform.localPosition.x, -6.5f, -6f);
     }
 
-    // Job 18.
+    // Song download.
     [Fact]
     public void DownloadedSongIsSavedAndPlayed()
     {
@@ -298,7 +298,7 @@ public class ToolTests : GameTest
         Assert.Equal(loadings + 1, UnityEngine.Object.FindObjectsOfType<GameplayLoadingController>().Length);
     }
 
-    // Job 20.
+    // Audio analysis examples.
     [Fact]
     public void AudioAnalysisExamplesAnalyseAndPlayTheClip()
     {
@@ -323,7 +323,7 @@ public class ToolTests : GameTest
         }
     }
 
-    // Job 21.
+    // Editor tools.
     [Fact]
     public void TrackEditorArrangesACopiedTrackInEditMode()
     {
@@ -347,7 +347,7 @@ public class ToolTests : GameTest
         Assert.NotNull(go.GetComponent<TrackEditor>());
     }
 
-    // Job 22.
+    // Debug tools.
     [Fact]
     public void DebugToolsCountFpsShakeTheCameraAndPlayNativeAudio()
     {
