@@ -44,17 +44,17 @@ public class AlbumButtonController : MonoBehaviour {
     }
 
     public void UpdateView() {
-        foreach (Text a in AlbumName)
-            a.text = album.Name;
+        foreach (Text nameText in AlbumName)
+            nameText.text = album.Name;
 
-        foreach (Text a in SongNumber)
-            a.text = album.Songs.Length.ToString();
+        foreach (Text numberText in SongNumber)
+            numberText.text = album.Songs.Length.ToString();
 
-        foreach (Image a in Icon)
-            a.sprite = album.GetIcon();
+        foreach (Image icon in Icon)
+            icon.sprite = album.GetIcon();
 
-        foreach (Image a in LockIcon)
-            a.sprite = album.GetLockIcon();
+        foreach (Image lockIcon in LockIcon)
+            lockIcon.sprite = album.GetLockIcon();
 
         UnlockPurchaseText.text = album.PurchasePrice + "$";
         UnlockCoinText.text = album.CoinPrice.ToString();

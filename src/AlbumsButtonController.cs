@@ -62,31 +62,31 @@ public class AlbumsButtonController : MonoBehaviour
 	/// </summary>
 	public void AnimOut(int CenterIndex)
 	{
-		int aa = CenterIndex - 1;
-		int bb = 0;
-		while (aa >= 0)
+		int index = CenterIndex - 1;
+		int step = 0;
+		while (index >= 0)
 		{
 			// The index is copied per iteration so each delayed closure keeps its own button, not
 			// the final loop value.
-			int _i = aa;
+			int buttonIndex = index;
 			StartCoroutine(FuncGO.delayCoroutineRealtime(() =>
 			{
-				Buttons[_i].ActiveButton.AnimOut();
-			}, bb * 0.13f));
-			aa -= 1;
-			bb += 1;
+				Buttons[buttonIndex].ActiveButton.AnimOut();
+			}, step * 0.13f));
+			index -= 1;
+			step += 1;
 		}
-		aa = CenterIndex + 1;
-		bb = 0;
-		while (aa < SongList.danceTree.Albums.Length)
+		index = CenterIndex + 1;
+		step = 0;
+		while (index < SongList.danceTree.Albums.Length)
 		{
-			int _i = aa;
+			int buttonIndex = index;
 			StartCoroutine(FuncGO.delayCoroutineRealtime(() =>
 			{
-				Buttons[_i].ActiveButton.AnimOut();
-			}, bb * 0.13f));
-			aa += 1;
-			bb += 1;
+				Buttons[buttonIndex].ActiveButton.AnimOut();
+			}, step * 0.13f));
+			index += 1;
+			step += 1;
 		}
 	}
 }

@@ -12,12 +12,12 @@ public class LanguageButtonController : MonoBehaviour
     {
         // Wraps in both directions. With two languages, index 0 plus -1 gives -1 % 2 = -1, which
         // is corrected to 1.
-        int selectTextIndex = (LanguagePref.GetIndex(LanguagePref.country) + add) % LanguagePref.languageList.Length;
-        if (selectTextIndex < 0)
+        int languageIndex = (LanguagePref.GetIndex(LanguagePref.country) + add) % LanguagePref.languageList.Length;
+        if (languageIndex < 0)
         {
-            selectTextIndex += LanguagePref.languageList.Length;
+            languageIndex += LanguagePref.languageList.Length;
         }
-        LanguagePref.country = LanguagePref.languageList[selectTextIndex];
+        LanguagePref.country = LanguagePref.languageList[languageIndex];
         GameLanguage.UpdateLanguage();
     }
 }

@@ -39,11 +39,11 @@ public class PlayLifeViewCountdownController : MonoBehaviour
 
         countdownAction = TweenAction.addTweenAction(gameObject, (float value) =>
         {
-            string str = secondsToString(value);
+            string timeText = secondsToString(value);
             // The Text is assigned only when the shown second changes, not on every tween tick.
-            if (!timeCount.text.Equals(str))
+            if (!timeCount.text.Equals(timeText))
             {
-                timeCount.text = str;
+                timeCount.text = timeText;
             }
         },
         new Vector2(time, 0.0f), time).ignoreTimeScale(true);

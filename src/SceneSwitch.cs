@@ -23,9 +23,9 @@ public static class SceneSwitch
     
     public static void SelectAlbum(Action<float> onLoading, Action<AsyncOperation> onDone, float MinimumDelay)
     {
-            LoadSceneAsync("Select Album", (process) =>
+            LoadSceneAsync("Select Album", (progress) =>
             {
-                onLoading(process);
+                onLoading(progress);
             }, (async) =>
             {
                 onDone(async);
@@ -34,9 +34,9 @@ public static class SceneSwitch
 
     public static void SelectSong(Action<float> onLoading, Action<AsyncOperation> onDone, float MinimumDelay)
     {
-        LoadSceneAsync("Select Song", (process) =>
+        LoadSceneAsync("Select Song", (progress) =>
         {
-            onLoading(process);
+            onLoading(progress);
         }, (async) =>
         {
             onDone(async);

@@ -61,12 +61,12 @@ public class SelectSongController : MonoBehaviour {
 
         // Unloads every loaded asset bundle and the gameplay resources from the last song when
         // this scene starts.
-        foreach (AssetBundle a in AssetBundle.GetAllLoadedAssetBundles()) {
-            a.Unload(true);
+        foreach (AssetBundle bundle in AssetBundle.GetAllLoadedAssetBundles()) {
+            bundle.Unload(true);
         }
 
-        foreach(Object o in GameplayController.ResourcesObject) {
-            Resources.UnloadAsset(o);
+        foreach(Object resource in GameplayController.ResourcesObject) {
+            Resources.UnloadAsset(resource);
         }
 
         GameplayController.ResourcesObject.Clear();
