@@ -19,20 +19,20 @@ public class FireAndIceAutomaticPlay : MonoBehaviour
             // Delay from now until tile i's hit: the beat start plus the tile's footprint, less
             // the end of the seek tile. Tiles at or before the seek get a negative value and are
             // skipped.
-            float curTime = startProcessTime + Track.Tiles[i].FootprintTime - (Track.Tiles[Track.Seek].FootprintTime + Track.Tiles[Track.Seek].TileDuration);
-            if (curTime >= 0)
+            float hitDelay = startProcessTime + Track.Tiles[i].FootprintTime - (Track.Tiles[Track.Seek].FootprintTime + Track.Tiles[Track.Seek].TileDuration);
+            if (hitDelay >= 0)
             {
                 if (Track.Tiles[i].PreSubbeat > 0)
                 {
                     // Sub-beats run from the tile's BeginTime up to its FootprintTime. With
-                    // FootprintTime 10, BeginTime 9 and curTime 4, delayLength is 3.
-                    float delayLength = curTime - (Track.Tiles[i].FootprintTime - Track.Tiles[i].BeginTime);
+                    // FootprintTime 10, BeginTime 9 and hitDelay 4, firstSubbeatDelay is 3.
+                    float firstSubbeatDelay = hitDelay - (Track.Tiles[i].FootprintTime - Track.Tiles[i].BeginTime);
                     for (int j = 0; j < Track.Tiles[i].PreSubbeat; j++)
                     {
-                        // Delays are spaced evenly from delayLength to curTime. With PreSubbeat 3,
-                        // they are 3, 3.5 and 4, so the last one lands on the hit; a single one is
-                        // the hit.
-                        float delayTime = Mathf.Lerp(delayLength, curTime, Track.Tiles[i].PreSubbeat > 1 ? (float)j / ((float)Track.Tiles[i].PreSubbeat - 1) : 1);
+                        // Delays are spaced evenly from firstSubbeatDelay to hitDelay. With
+                        // PreSubbeat 3, they are 3, 3.5 and 4, so the last one lands on the hit; a
+                        // single one is the hit.
+                        float delayTime = Mathf.Lerp(firstSubbeatDelay, hitDelay, Track.Tiles[i].PreSubbeat > 1 ? (float)j / ((float)Track.Tiles[i].PreSubbeat - 1) : 1);
                         if (j == Track.Tiles[i].PreSubbeat - 1)
                         {
                             // The last sub-beat is the hit itself, so it records the footprint and
@@ -77,7 +77,7 @@ public class FireAndIceAutomaticPlay : MonoBehaviour
                         FireAndIce.Tile.TileFootPrint();
                         ApplyNextAnimation(FireAndIce, Track);
                         FireAndIce.Clap();
-                    }, curTime));
+                    }, hitDelay));
 
                 }
 

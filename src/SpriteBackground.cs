@@ -29,10 +29,10 @@ public class SpriteBackground : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        float fixedratio1 = 16f / 9f;
+        float fixedRatio = 16f / 9f;
         float ratioScreen = (float)Screen.width / (float)Screen.height;
 
-        scaleheight = ratioScreen / fixedratio1;
+        scaleheight = ratioScreen / fixedRatio;
 
         if (scaleheight < 1)
         {

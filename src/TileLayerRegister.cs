@@ -54,14 +54,14 @@ public class TileLayerRegister : MonoBehaviour
             canvas.sortingLayerName = layerName;
             canvas.sortingOrder = mainOrder + Order;
         }
-        ParticleSystem particleRenderer = GetComponent<ParticleSystem>();
-        if (particleRenderer != null)
+        ParticleSystem particles = GetComponent<ParticleSystem>();
+        if (particles != null)
         {
             // The particle renderer is fetched without a null check, so a ParticleSystem object
             // needs one.
-            var main = particleRenderer.GetComponent<ParticleSystemRenderer>();
-            main.sortingLayerName = layerName;
-            main.sortingOrder = mainOrder + Order;
+            var particleRenderer = particles.GetComponent<ParticleSystemRenderer>();
+            particleRenderer.sortingLayerName = layerName;
+            particleRenderer.sortingOrder = mainOrder + Order;
         }
         TrailRenderer trailRenderer = GetComponent<TrailRenderer>();
         if(trailRenderer != null)

@@ -29,19 +29,19 @@ public class TrackStartAudioPlayController : MonoBehaviour {
 		// With no start clip nothing plays and the loop ends.
 		if(main.Track.StartAudio.Clip != null) {
             float delay = 0;
-            float time = main.Track.Tiles[main.Track.Seek].HalfCycleDuration;
+            float halfCycle = main.Track.Tiles[main.Track.Seek].HalfCycleDuration;
             if (float.IsNaN(lastPlayTime))
             {
                 lastPlayTime = Time.time;
-                delay = time;
+                delay = halfCycle;
             } else
             {
                 float ellapsedTime = Time.time - lastPlayTime;
                 // Timing drift is corrected: with a 0.5 s half cycle and 0.52 s actually elapsed,
                 // the next delay is 0.48 s. lastPlayTime advances by the ideal step, so errors do
                 // not pile up.
-                delay = time + (time - ellapsedTime);
-                lastPlayTime += time;
+                delay = halfCycle + (halfCycle - ellapsedTime);
+                lastPlayTime += halfCycle;
             }
 			// The note is played earlier by the calibration offset, while onFinish waits the full
 			// delay.
