@@ -38,9 +38,7 @@ public class FPS : UnityEngine.MonoBehaviour
         {
             // display two fractional digits (f2 format)
             float fps = accum / frames;
-            string text_string = string.Format("{0:F2} FPS", fps);
-
-            txtFPS.text = text_string;
+            txtFPS.text = string.Format("{0:F2} FPS", fps);
             // Below 10 FPS the text is red, from 10 to under 30 black, from 30 up green.
             if (fps < 10)
                 txtFPS.color = UnityEngine.Color.red;

@@ -30,7 +30,7 @@ public class SpriteBackground : MonoBehaviour
     void Awake()
     {
         float fixedRatio = 16f / 9f;
-        float ratioScreen = (float)Screen.width / (float)Screen.height;
+        float ratioScreen = (float)Screen.width / Screen.height;
 
         scaleheight = ratioScreen / fixedRatio;
 
