@@ -213,25 +213,25 @@ public class TileController : TrackPlayChild
         // hit.
         if (SpriteType == TileType.EndTile)
         {
-            GameObject isJumpTileFinish = GameObject.Instantiate(effFinishTile, img.transform);
-            isJumpTileFinish.transform.Rotate(new Vector3(0, 0, -45));
-            curEffect = isJumpTileFinish;
+            GameObject finishEffect = GameObject.Instantiate(effFinishTile, img.transform);
+            finishEffect.transform.Rotate(new Vector3(0, 0, -45));
+            curEffect = finishEffect;
         }
         if (SpriteType == TileType.Jump)
         {
 
-            GameObject isJumpTileVio = GameObject.Instantiate(effVio, img.transform);
-            isJumpTileVio.transform.Rotate(new Vector3(0, 0, -45));
+            GameObject jumpEffect = GameObject.Instantiate(effVio, img.transform);
+            jumpEffect.transform.Rotate(new Vector3(0, 0, -45));
             img.GetComponent<SpriteRenderer>().enabled=false;
-            curEffect = isJumpTileVio;
+            curEffect = jumpEffect;
         }
 
         if (SpriteType == TileType.Prebeat)
         {
-            GameObject isPreBeat = GameObject.Instantiate(effRB, img.transform);
+            GameObject prebeatEffect = GameObject.Instantiate(effRB, img.transform);
             img.GetComponent<SpriteRenderer>().enabled = false;
-            isPreBeat.transform.Rotate(new Vector3(0, 0, -45));
-            curEffect = isPreBeat;
+            prebeatEffect.transform.Rotate(new Vector3(0, 0, -45));
+            curEffect = prebeatEffect;
         }
 
         if (SpriteType == TileType.PrebeatJump)
@@ -265,10 +265,10 @@ public class TileController : TrackPlayChild
             // sprite stays as it is.
             if (getTile(-1) != null && getTile(-1).gameObject.activeSelf)
             {
-                GameObject isCheckpointTile = GameObject.Instantiate(effCheckpoint, img.transform);
+                GameObject checkpointEffect = GameObject.Instantiate(effCheckpoint, img.transform);
                 img.GetComponent<SpriteRenderer>().enabled = false;
-                isCheckpointTile.transform.Rotate(new Vector3(0, 0, -45));
-                curEffect = isCheckpointTile;
+                checkpointEffect.transform.Rotate(new Vector3(0, 0, -45));
+                curEffect = checkpointEffect;
             }
 
             else
@@ -422,8 +422,7 @@ public class TileController : TrackPlayChild
         // extra eff prefab is nested inside it.
         if (!isReadyEffectExisted && grab != null)
         {
-            string path = "ReadyEffect3";
-            GameObject readyEffectObj = Resources.Load<GameObject>(path);
+            GameObject readyEffectObj = Resources.Load<GameObject>("ReadyEffect3");
             readyEffect = GameObject.Instantiate(readyEffectObj, grab.transform);
             readyEffect.GetComponent<ReadyEffect>().objParent = this.gameObject;
             readyEffect.transform.position = transform.position;
@@ -586,22 +585,22 @@ public class TileController : TrackPlayChild
                     
                     break;
                 case TAIL_EFFECT.TAIL_WINDING:
-                    TileController tmpTile = getTile(1 + i);
-                    if (tmpTile != null)
+                    TileController tile = getTile(1 + i);
+                    if (tile != null)
                     {
                         // Ends any winding still running on that tile before it is reset, so the
                         // three chained moves never overlap. The tile rises by target.y, drops to
                         // 85% of that below its rest height, then settles.
-                        if (tmpTile.currentMoveTween != null)
-                            tmpTile.currentMoveTween.Kill();
-                        if (tmpTile.currentMoveTween1 != null)
-                            tmpTile.currentMoveTween1.Kill();
-                        if (tmpTile.currentMoveTween2 != null)
-                            tmpTile.currentMoveTween2.Kill();
-                        tmpTile.transform.position = tmpTile.originPos;
-                        tmpTile.currentMoveTween = tmpTile.transform.DOMoveY(tmpTile.originPos.y + tailTartget.y, tailTileEffectDuration / 3).SetEase(Ease.Linear).OnComplete(() => {
-                            tmpTile.currentMoveTween1 = tmpTile.transform.DOMoveY(tmpTile.originPos.y - tailTartget.y * 0.85f, tailTileEffectDuration / 3).OnComplete(() => {
-                                tmpTile.currentMoveTween2 = tmpTile.transform.DOMoveY(tmpTile.originPos.y, tailTileEffectDuration / 3).OnComplete(() => {
+                        if (tile.currentMoveTween != null)
+                            tile.currentMoveTween.Kill();
+                        if (tile.currentMoveTween1 != null)
+                            tile.currentMoveTween1.Kill();
+                        if (tile.currentMoveTween2 != null)
+                            tile.currentMoveTween2.Kill();
+                        tile.transform.position = tile.originPos;
+                        tile.currentMoveTween = tile.transform.DOMoveY(tile.originPos.y + tailTartget.y, tailTileEffectDuration / 3).SetEase(Ease.Linear).OnComplete(() => {
+                            tile.currentMoveTween1 = tile.transform.DOMoveY(tile.originPos.y - tailTartget.y * 0.85f, tailTileEffectDuration / 3).OnComplete(() => {
+                                tile.currentMoveTween2 = tile.transform.DOMoveY(tile.originPos.y, tailTileEffectDuration / 3).OnComplete(() => {
                                 });
                             });
                         });
@@ -1122,11 +1121,11 @@ public class TileController : TrackPlayChild
         }
 
         float direction = ParentWorldDirection + TileDirection;
-        Vector3 vector = Quaternion.Euler(new Vector3(0, 0, direction)) * new Vector3(1, 0, 0);
+        Vector3 directionVector = Quaternion.Euler(new Vector3(0, 0, direction)) * new Vector3(1, 0, 0);
         // The tile is offset from the track start by TileSize times Jump, along the parent
         // direction plus this tile's own turn. For example, with Jump 2 it sits two tile lengths
         // away.
-        this.transform.localPosition = LocalTrackStartPosition + vector * Track.TileSize * Jump;
+        this.transform.localPosition = LocalTrackStartPosition + directionVector * Track.TileSize * Jump;
         this.transform.localRotation = Quaternion.Euler(0, 0, direction);
     }
 
@@ -1134,14 +1133,14 @@ public class TileController : TrackPlayChild
 
     public TileController getTile(int offset)
     {
-        int Index = this.Index + offset;
+        int tileIndex = this.Index + offset;
 
         // Returns null when the offset falls outside Tiles. Callers must check for null.
-        if (Mathf.Clamp(Index, 0, Track.Tiles.Length - 1) != Index)
+        if (Mathf.Clamp(tileIndex, 0, Track.Tiles.Length - 1) != tileIndex)
         {
             return null;
         }
 
-        return Track.Tiles[Index];
+        return Track.Tiles[tileIndex];
     }
 }
