@@ -32,15 +32,15 @@ public class CoinViewController : MonoBehaviour
         Regex rgx = new Regex("[^a-zA-Z0-9 -]");
         // The tween starts from the number currently shown. Stripping the group separators added
         // by coinToString turns "12,345" into "12345".
-        var cMenh = FuncStr.parseInt(rgx.Replace(text.text, ""));
-        var cUotMo = CoinPref.getCoin();
+        var shownCoin = FuncStr.parseInt(rgx.Replace(text.text, ""));
+        var targetCoin = CoinPref.getCoin();
 
         // A drop or an unchanged balance uses duration 0 and jumps straight there. Only increases
         // count up.
         action = TweenAction.addTweenAction(gameObject, (float value) =>
         {
             applyView(Mathf.RoundToInt(value));
-        }, new Vector2(cMenh, cUotMo), cMenh >= cUotMo ? 0.0f : duration);
+        }, new Vector2(shownCoin, targetCoin), shownCoin >= targetCoin ? 0.0f : duration);
         if (delay > 0)
         {
             // The count-up waits out the delay paused.

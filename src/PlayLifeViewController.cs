@@ -36,15 +36,15 @@ public class PlayLifeViewController : MonoBehaviour
         Regex rgx = new Regex("[^a-zA-Z0-9 -]");
         // Strips the group separators added by keyToString so the shown text parses back as the
         // tween's start value.
-        var cMenh = FuncStr.parseInt(rgx.Replace(text.text, ""));
-        var cUotMo = PlayLifePref.GetFullKey();
+        var shownKeys = FuncStr.parseInt(rgx.Replace(text.text, ""));
+        var targetKeys = PlayLifePref.GetFullKey();
 
         // A lower or unchanged count jumps immediately. Only increases count up over the given
         // duration.
         action = TweenAction.addTweenAction(gameObject, (float value) =>
         {
             applyView(Mathf.RoundToInt(value));
-        }, new Vector2(cMenh, cUotMo), cMenh >= cUotMo ? 0.0f : duration);
+        }, new Vector2(shownKeys, targetKeys), shownKeys >= targetKeys ? 0.0f : duration);
         // The countdown restarts because a purchase can reach the cap or change the pending
         // refill.
         countdown.UpdateTime();
