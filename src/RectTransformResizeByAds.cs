@@ -4,30 +4,30 @@ public class RectTransformResizeByAds : MonoBehaviour
 {
 	private void Start()
 	{
-		RectTransform component = GetComponent<RectTransform>();
+		RectTransform rectTransform = GetComponent<RectTransform>();
 		// Scales banner pixels into canvas units.
-		float num = base.transform.GetComponentInParent<Canvas>().GetComponent<RectTransform>()
-			.rect.height * (GetBannerAdsPixelHeight() / (float)Screen.height);
-		component.offsetMax = new Vector2(component.offsetMax.x, 0f - num);
+		float bannerHeight = base.transform.GetComponentInParent<Canvas>().GetComponent<RectTransform>()
+			.rect.height * (GetBannerAdsPixelHeight() / Screen.height);
+		rectTransform.offsetMax = new Vector2(rectTransform.offsetMax.x, -bannerHeight);
 	}
 
 	public static float GetBannerAdsPixelHeight()
 	{
 		// E.g. 1920 px at 480 dpi is 640 dp, so a 50 dp banner, 150 px.
-		float num = (float)Screen.height / Screen.dpi * 160f;
-		float num2;
-		if (num <= 400f)
+		float screenHeightDp = Screen.height / Screen.dpi * 160f;
+		float bannerHeightDp;
+		if (screenHeightDp <= 400f)
 		{
-			num2 = 32f;
+			bannerHeightDp = 32f;
 		}
-		else if (num <= 720f)
+		else if (screenHeightDp <= 720f)
 		{
-			num2 = 50f;
+			bannerHeightDp = 50f;
 		}
 		else
 		{
-			num2 = 90f;
+			bannerHeightDp = 90f;
 		}
-		return num2 * (Screen.dpi / 160f);
+		return bannerHeightDp * (Screen.dpi / 160f);
 	}
 }
