@@ -45,7 +45,7 @@ public class GameCompleteController : MonoBehaviour
 			TweenAction.addTweenAction(base.gameObject, delegate(float value)
 			{
 				this.ScoreText.text = FuncScore.ScoreToString(Mathf.RoundToInt(value));
-			}, new Vector2(0f, (float)this.Score), 1.2f, null);
+			}, new Vector2(0f, this.Score), 1.2f, null);
 		};
 		DanceTree.Song.SongRank rankFromScore = GameCompleteController.GetRankFromScore(this.Score);
 		this.RankText.text = rankFromScore.ToString();
@@ -116,7 +116,7 @@ public class GameCompleteController : MonoBehaviour
 				song.HardGreatPreference.value = GameplayController.i.ScoreCount.Great;
 				song.HardBadPreference.value = GameplayController.i.ScoreCount.Bad;
 			}
-			GameCompleteController.GameCompleteValue paramValue = new GameCompleteController.GameCompleteValue
+			GameCompleteController.GameCompleteValue completeValue = new GameCompleteController.GameCompleteValue
 			{
 				mode = ModePref.mode,
 				Score = this.Score,
@@ -126,7 +126,7 @@ public class GameCompleteController : MonoBehaviour
 				Bad = GameplayController.i.ScoreCount.Bad,
 				EXP = Mathf.Max(GameplayController.i.EXP, 0)
 			};
-			GlobalFunction.LevelCompleted(paramValue);
+			GlobalFunction.LevelCompleted(completeValue);
 			Bridge.instance.SongComplete(song.SongName, ModePref.mode);
 		}
 	}
@@ -141,7 +141,7 @@ public class GameCompleteController : MonoBehaviour
 	{
 		// Fills the diamond to score/1,000,000 in 100 fixed steps. For example, 500,000 fills
 		// 0.005 per step up to 0.5.
-		float target = (float)score / 1000000f;
+		float target = score / 1000000f;
 		float deltaT = 0.01f * target;
 		float value = 0f;
 		while (this.imgDiamond.fillAmount != target)
@@ -176,9 +176,9 @@ public class GameCompleteController : MonoBehaviour
 		else
 		{
 			base.gameObject.SetActive(true);
-			foreach (SkeletonGraphic skeletonGraphic2 in this.SpineAnims)
+			foreach (SkeletonGraphic skeletonGraphic in this.SpineAnims)
 			{
-				skeletonGraphic2.AnimationState.ClearTracks();
+				skeletonGraphic.AnimationState.ClearTracks();
 			}
 			this.popup.show();
 		}

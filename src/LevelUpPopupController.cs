@@ -5,6 +5,7 @@ using DG.Tweening;
 using System;
 using UnityEngine.Events;
 using Spine.Unity;
+using System.Linq;
 
 /// <summary>
 /// Popup shown once per level-up; the rewards are already paid by ReceiveReward before it is
@@ -144,7 +145,7 @@ public class LevelUpPopupController : MonoBehaviour {
         
         for (int i= 0; i <= lvl.Index; i++)
         {
-            foreach (var song in System.Linq.Enumerable.Select(UserLevelList.Levels[i].songs, name=> SongList.GetSong(name)))
+            foreach (var song in UserLevelList.Levels[i].songs.Select(name=> SongList.GetSong(name)))
             {
                 if (song != null)
                 {
@@ -174,9 +175,9 @@ public class LevelUpPopupController : MonoBehaviour {
         {
             ReceiveReward();
             lvl.RewardReceived.value = true;
-            var a = Instantiate(Resources.Load<LevelUpPopupController>("Level Up"), parent, false);
-            a.nextPopupCallback = NextPopupCallback;
-            return a;
+            var popup = Instantiate(Resources.Load<LevelUpPopupController>("Level Up"), parent, false);
+            popup.nextPopupCallback = NextPopupCallback;
+            return popup;
         }
         return null;
     }
