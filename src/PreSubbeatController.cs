@@ -53,8 +53,8 @@ public class PreSubbeatController : MonoBehaviour
         Counted = true;
         StartSubbeat = Subbeat;
         
-        TileController t = transform.parent.parent.GetComponent<TileController>();
-        TileController Prev = t.getTile(1);
+        TileController tile = transform.parent.parent.GetComponent<TileController>();
+        TileController Prev = tile.getTile(1);
         float Range = TrackPlayController.i.Track.TileSize * TrackPlayController.i.Track.transform.lossyScale.x;
         if(Prev != null && Prev.Jump > 0)
             Range += Range * Prev.Jump;
@@ -72,7 +72,7 @@ public class PreSubbeatController : MonoBehaviour
         // Needs the current tile's Index to be at least 1.
         FireAndIce.RotatePosition = TrackPlayController.i.Track.Tiles[TrackPlayController.i.FireAndIce.Tile.Index - 1].transform.position;
 
-        FireAndIce.SpringDuration = FireAndIce.SpringAngle / 180 * t.HalfCycleDuration;
+        FireAndIce.SpringDuration = FireAndIce.SpringAngle / 180 * tile.HalfCycleDuration;
 
         CircleTransform.gameObject.SetActive(true);
         TrackPlayController.i.FireAndIce.Show(false);
@@ -135,7 +135,7 @@ public class PreSubbeatController : MonoBehaviour
     /// Returns true while a beat was still expected (Subbeat was at least 1 before decrement).
     /// </summary>
     public bool Beat(){
-        bool r = false;
+        bool beatExpected = false;
         Count();
         if(Subbeat > 1){
             if(GameplayController.i != null && GameplayController.i.SubbeatCount != null)
@@ -158,13 +158,13 @@ public class PreSubbeatController : MonoBehaviour
         if(Subbeat >= 0){
             FireAndIce.ResetPosition();
             FireAndIce.AnimateSpring();
-            r = true;
+            beatExpected = true;
         }else{
-            r = false;
+            beatExpected = false;
         }
 
         ApplyView();
-        return r;
+        return beatExpected;
     }
 
     public void SilentActiveAll(){

@@ -35,16 +35,16 @@ public class TileSpeedUpAnimationController : MonoBehaviour
             Type = TileController.TileType.ArrowDown;
         else if(tile.SpriteType == TileController.TileType.ArrowUp || tile.SpriteType == TileController.TileType.JumpUp || tile.SpriteType == TileController.TileType.NormalUp)
             Type = TileController.TileType.ArrowUp;
-        TileSpeedUpAnimationController obj = tile.GetComponentInChildren<TileSpeedUpAnimationController>(true);
+        TileSpeedUpAnimationController arrow = tile.GetComponentInChildren<TileSpeedUpAnimationController>(true);
         if(Type == TileController.TileType.Normal){
             // Immediate destroy so a later lookup in the same frame no longer finds the old arrow.
-            if(obj != null)
-                DestroyImmediate(obj.gameObject);
+            if(arrow != null)
+                DestroyImmediate(arrow.gameObject);
         }else{
-            if(obj == null)
-                obj = Instantiate(Resources.Load<TileSpeedUpAnimationController>("Speed Up"), tile.transform.Find("View"), false);
+            if(arrow == null)
+                arrow = Instantiate(Resources.Load<TileSpeedUpAnimationController>("Speed Up"), tile.transform.Find("View"), false);
             // The one prefab serves both directions; down is the up arrow turned 180 degrees.
-            obj.AxisTransform.localRotation = Quaternion.Euler(0, 0, Type == TileController.TileType.ArrowUp ? 0 : 180);
+            arrow.AxisTransform.localRotation = Quaternion.Euler(0, 0, Type == TileController.TileType.ArrowUp ? 0 : 180);
         }
     }
 }

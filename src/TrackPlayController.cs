@@ -311,10 +311,10 @@ public class TrackPlayController : MonoBehaviour {
     /// t grows by 0.005 per fixed step, so the loop runs about 200 steps, not for duration. Because
     /// it lerps from the current position each step, the object eases toward the target.
     /// </summary>
-    IEnumerator ScaleTo(GameObject obj , float target, float duration)
+    IEnumerator ScaleTo(GameObject movedObject , float target, float duration)
     {
         float t = 0;
-        Vector3 targetPos = obj.transform.position + new Vector3(0, 0,target);
+        Vector3 targetPos = movedObject.transform.position + new Vector3(0, 0,target);
 
         while (true)
         {
@@ -324,7 +324,7 @@ public class TrackPlayController : MonoBehaviour {
             {
                 break;
             }
-            obj.transform.position = Vector3.Lerp(obj.transform.position, targetPos, t);
+            movedObject.transform.position = Vector3.Lerp(movedObject.transform.position, targetPos, t);
         }
     }
     /// <summary>
@@ -333,7 +333,7 @@ public class TrackPlayController : MonoBehaviour {
     /// </summary>
     public bool FlipFireAndIceDown()
     {
-        bool isasscii = false;
+        bool isPerfect = false;
         if (!FireAndIce.Flipable)
         {
             return false;
@@ -460,7 +460,7 @@ public class TrackPlayController : MonoBehaviour {
 			{
 				FireAndIce.Tile.ActivePreSubbeat (true);
 				FireAndIce.Tile.ActiveHeartBeat ();
-				bool Clap = FireAndIce.Flip (ref isasscii);
+				bool Clap = FireAndIce.Flip (ref isPerfect);
 				if (Clap) {
 					FireAndIce.Clap ();
                     hasEffectClap = true;
@@ -477,7 +477,7 @@ public class TrackPlayController : MonoBehaviour {
         {
             if (FireAndIce.Tile.Index > Track.Seek)
             {
-                FireAndIce.Tile.TileFootPrint(isasscii);
+                FireAndIce.Tile.TileFootPrint(isPerfect);
             }
             // Tiles ahead of the current one are revealed at offsets BeginTile+InitTile-1 and
             // BeginTile-1; getTile returns null past the end, so those calls are skipped.
@@ -514,9 +514,9 @@ public class TrackPlayController : MonoBehaviour {
                 }
                 if (!isInitializedEffect)
                 {
-                    foreach (GameObject item in objsInitEffect)
+                    foreach (GameObject initEffect in objsInitEffect)
                     {
-                        item.SetActive(true);
+                        initEffect.SetActive(true);
                     }
                     isInitializedEffect = true;
                 }
@@ -558,7 +558,7 @@ public class TrackPlayController : MonoBehaviour {
     void ShowEffectTap(GameObject tap)
     {
         GameObject effectTap = null;
-        if ((int)FireAndIce.Tile.SpriteType == 0 && !FireAndIce.Tile.TouchDown)
+        if (FireAndIce.Tile.SpriteType == TileController.TileType.Normal && !FireAndIce.Tile.TouchDown)
         {
             effectTap = greenEffect;
         }
@@ -667,9 +667,9 @@ public class TrackPlayController : MonoBehaviour {
                 }
                 if (!isInitializedEffect)
                 {
-                    foreach (GameObject item in objsInitEffect)
+                    foreach (GameObject initEffect in objsInitEffect)
                     {
-                        item.SetActive(true);
+                        initEffect.SetActive(true);
                     }
                     isInitializedEffect = true;
                 }
