@@ -45,7 +45,7 @@ public class BPMSimulationStationController : MonoBehaviour
 
         for (int i = 0; i < tile_count; i++)
         {
-            var t = (BPMSimulationTileController)Instantiate(Prefab, transform, false);
+            var t = Instantiate(Prefab, transform, false);
             // Tile i sits as far along as the row travels in i beats at MoveSpeed.
             float dx = i * MoveSpeed * tile_width;
             t.transform.localPosition = new Vector3(dx - Music.Offset * MoveSpeed, 0, 0);

@@ -589,7 +589,7 @@ public class DanceTree
         /// </summary>
         void LoadAssetBundle(Action<float> onLoading, Action<TrackController, AssetBundle> onDone)
         {
-            FuncLevelBundle.loadTrackBundle(AssetID + ((int)ModePref.mode == (int)ModePref.Mode.Easy ? ".e" : ".h"),
+            FuncLevelBundle.loadTrackBundle(AssetID + (ModePref.mode == ModePref.Mode.Easy ? ".e" : ".h"),
                 AssetBundlePrefix + AssetID, (process) =>
                 {
                     // Maps bundle load progress into the last part of the bar. For example, 0.5

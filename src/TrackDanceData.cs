@@ -28,7 +28,7 @@ public class TrackDanceData{
                         TileController tile = Track.Tiles[i];
                         // Sub-beats are spread evenly from BeginTime to the footprint; a single
                         // one is the last, on the footprint.
-                        float presubbeatTime = Mathf.Lerp(minTime, Position, Track.Tiles[i].PreSubbeat > 1 ? ((float)(preSubbeatIndex)/(float)(Track.Tiles[i].PreSubbeat-1)) : 1);
+                        float presubbeatTime = Mathf.Lerp(minTime, Position, Track.Tiles[i].PreSubbeat > 1 ? ((float)(preSubbeatIndex)/(Track.Tiles[i].PreSubbeat-1)) : 1);
                         Beat beat = new Beat()
                         {
                             Time = presubbeatTime,
