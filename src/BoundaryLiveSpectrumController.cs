@@ -22,13 +22,13 @@ public class BoundaryLiveSpectrumController : MonoBehaviour
 	/// </summary>
 	public void SetPosition(BoundaryLiveSpectrumTileController[] Tiles, float Normalized)
 	{
-		Vector3 position = this.StartTop.position;
-		Vector3 position2 = this.EndTop.position;
+		Vector3 startPosition = this.StartTop.position;
+		Vector3 endPosition = this.EndTop.position;
 		for (int i = 0; i < Tiles.Length; i++)
 		{
-			float num = Normalized + (float)i / (float)Tiles.Length;
-			num %= 1f;
-			Tiles[i].transform.position = Vector3.Lerp(position, position2, num);
+			float fraction = Normalized + (float)i / Tiles.Length;
+			fraction %= 1f;
+			Tiles[i].transform.position = Vector3.Lerp(startPosition, endPosition, fraction);
 		}
 	}
 
@@ -37,11 +37,11 @@ public class BoundaryLiveSpectrumController : MonoBehaviour
 		// Spectrum values are scaled, clamped to 0–1, then shaped by ValueCurve. The input needs
 		// at least as many entries as TopTiles, and BottomTiles must be at least as long as
 		// TopTiles.
-		float[] array = Enumerable.ToArray<float>(Enumerable.Select<float, float>(_spectrums, (float spectrum) => this.ValueCurve.Evaluate(Mathf.Clamp(spectrum * this.SpectrumScale, 0f, 1f))));
+		float[] values = _spectrums.Select((float spectrum) => this.ValueCurve.Evaluate(Mathf.Clamp(spectrum * this.SpectrumScale, 0f, 1f))).ToArray();
 		for (int i = 0; i < this.TopTiles.Length; i++)
 		{
-			this.TopTiles[i].SetSpectrum(array[i]);
-			this.BottomTiles[i].SetSpectrum(array[i]);
+			this.TopTiles[i].SetSpectrum(values[i]);
+			this.BottomTiles[i].SetSpectrum(values[i]);
 		}
 	}
 
