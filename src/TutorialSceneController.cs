@@ -179,22 +179,22 @@ public class TutorialSceneController : MonoBehaviour
 				{
 					// The immortal start applies only from the top of a lesson (Seek <= 0). Real
 					// play then starts when the player steps on the tile ImmortalStart tiles in.
-					bool c = trackPlayController.Track.ImmortalStart > 0 && trackPlayController.Track.Seek <= 0;
-					if (c)
+					bool hasImmortalStart = trackPlayController.Track.ImmortalStart > 0 && trackPlayController.Track.Seek <= 0;
+					if (hasImmortalStart)
 					{
-						int num = trackPlayController.Track.Seek + trackPlayController.Track.ImmortalStart;
-						trackPlayController.Track.Tiles[num].Event.OnFootPrint.AddListener(delegate
+						int startTileIndex = trackPlayController.Track.Seek + trackPlayController.Track.ImmortalStart;
+						trackPlayController.Track.Tiles[startTileIndex].Event.OnFootPrint.AddListener(delegate
 						{
 							float cycleDuration = trackPlayController.Track.CycleDuration;
 							// The phase within the beat cycle is wrapped into [-cycle/2, cycle/2).
 							// For example, a 1 s cycle at 0.8 s gives -0.2, so play starts aligned
 							// to the nearer beat.
-							float num2 = (Time.time - trackPlayController.Track.TrackBeginTime) % cycleDuration;
-							if (num2 >= cycleDuration / 2f)
+							float phase = (Time.time - trackPlayController.Track.TrackBeginTime) % cycleDuration;
+							if (phase >= cycleDuration / 2f)
 							{
-								num2 -= cycleDuration;
+								phase -= cycleDuration;
 							}
-							trackPlayController.StartPlay(num2);
+							trackPlayController.StartPlay(phase);
 						});
 					}
 					else
@@ -202,7 +202,7 @@ public class TutorialSceneController : MonoBehaviour
 						trackPlayController.StartPlay(0f);
 					}
 					// The countdown only runs when there is no immortal start.
-					if (!c && this.StartCount != null)
+					if (!hasImmortalStart && this.StartCount != null)
 					{
 						this.StartCount.StartCount();
 					}
@@ -250,11 +250,11 @@ public class TutorialSceneController : MonoBehaviour
 	{
 		if (this.PlayingLesson != null)
 		{
-			bool flag = this.PlayingLesson.FlipFireAndIceUp();
+			bool clapped = this.PlayingLesson.FlipFireAndIceUp();
 			TileController tile = this.PlayingLesson.FireAndIce.Tile.getTile(1);
 			// A release that does not count, made while rotating with a jump next, pauses the game
 			// to teach holding through the jump.
-			if (tile != null && tile.Jump > 0f && !flag && this.PlayingLesson.FireAndIce.RotateAngle > 0f)
+			if (tile != null && tile.Jump > 0f && !clapped && this.PlayingLesson.FireAndIce.RotateAngle > 0f)
 			{
 				this.Pause();
 				this.HoldGuide.Show();
@@ -324,9 +324,9 @@ public class TutorialSceneController : MonoBehaviour
 		SelectSongController.AlbumID = 0;
 		SceneSwitch.SelectSong(delegate(float loadingAmount)
 		{
-		}, delegate(AsyncOperation async)
+		}, delegate(AsyncOperation operation)
 		{
-			async.allowSceneActivation = true;
+			operation.allowSceneActivation = true;
 		}, 0.33f);
 	}
 
