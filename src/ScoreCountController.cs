@@ -22,12 +22,12 @@ public static class FuncScore
 
 	public static double Calculate(Value[] values, int N)
 	{
-		double Value = 0;
+		double total = 0;
 		for (int i = 0; i < values.Length; i++)
 		{
-			Value += GetValue(values[i], N);
+			total += GetValue(values[i], N);
 		}
-		return Value;
+		return total;
 	}
 
 	public static double GetValue(Value value, int N)
@@ -169,28 +169,28 @@ public class ScoreCountController : MonoBehaviour
 
 	void UpdateScoreView()
 	{
-		string Str = FuncScore.ScoreToString(Mathf.RoundToInt((float)Score));
+		string digits = FuncScore.ScoreToString(Mathf.RoundToInt((float)Score));
 
-		int InStr = text.Length - 1;
-		int StrIndex = Str.Length - 1;
+		int textIndex = text.Length - 1;
+		int digitIndex = digits.Length - 1;
 		// Fills digit texts right to left; slots beyond the six-digit string show "0", except the
 		// leftmost, which is blank.
-		while (InStr >= 0)
+		while (textIndex >= 0)
 		{
-			if (StrIndex < 0)
+			if (digitIndex < 0)
 			{
-				text[InStr].text = "0";
-				if (InStr == 0)
+				text[textIndex].text = "0";
+				if (textIndex == 0)
 				{
-					text[InStr].text = "";
+					text[textIndex].text = "";
 				}
 			}
 			else
 			{
-				text[InStr].text = Str[StrIndex].ToString();
+				text[textIndex].text = digits[digitIndex].ToString();
 			}
-			InStr--;
-			StrIndex--;
+			textIndex--;
+			digitIndex--;
 		}
 	}
 }
