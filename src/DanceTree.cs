@@ -488,9 +488,9 @@ public class DanceTree
 
                 LevelBundleDownloadController download = LevelBundleDownloadController.DownloadSong(this);
 
-                download.onDownloading += www =>
+                download.onDownloading += operation =>
                 {
-                    onLoading(Mathf.Lerp(0, 0.8f, www.progress));
+                    onLoading(Mathf.Lerp(0, 0.8f, operation.progress));
                 };
 
                 download.onFinishDownload += finish =>
@@ -540,8 +540,7 @@ public class DanceTree
 
                                 // Milliseconds on the local clock. Ticks are 100 ns, so 10,000
                                 // ticks make 1 ms.
-                                long ticks = System.DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
-                                LastPlayTime = ticks;
+                                LastPlayTime = System.DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
 
                                 DeleteUnuseAsset.Delete();
                             }
@@ -626,18 +625,18 @@ public class DanceTree
 
         System.Collections.IEnumerator loadResourcesTrackAsync(bool easy, Action<float> onLoading, Action<TrackController> onDone)
         {
-            ResourceRequest async = Resources.LoadAsync<TrackController>(AssetID + (easy ? ".e" : ".h"));
+            ResourceRequest request = Resources.LoadAsync<TrackController>(AssetID + (easy ? ".e" : ".h"));
 
             // Reports progress once per frame until Resources finishes.
-            while (!async.isDone)
+            while (!request.isDone)
             {
-                onLoading(async.progress);
+                onLoading(request.progress);
                 yield return null;
             }
 
             // Null if no TrackController exists under that name, which LoadTrack reports as a
             // failure.
-            onDone((TrackController)async.asset);
+            onDone((TrackController)request.asset);
         }
 
         /// <summary>

@@ -151,10 +151,10 @@ public static class GameLanguage
     {
         // Loads Resources/Language/<country>. A missing file gives an empty table, and every
         // lookup then logs an error and returns "".
-        TextAsset testStr = (TextAsset)Resources.Load(languageFolder + LanguagePref.country, typeof(TextAsset));
-        if (testStr != null)
+        TextAsset languageFile = (TextAsset)Resources.Load(languageFolder + LanguagePref.country, typeof(TextAsset));
+        if (languageFile != null)
         {
-            return testStr.text;
+            return languageFile.text;
         }
         return "";
     }

@@ -23,10 +23,10 @@ public static class PlayLifePref
         {
             return key;
         }
-        double leftTime = getLifeDouble();
+        double refills = getLifeDouble();
         // For example, a stored 17 with 1000 s elapsed gives 3.33 refills. That makes 20, which
         // hits the cap.
-        key += (int)leftTime;
+        key += (int)refills;
 
         if (key >= maximumLife)
         {
