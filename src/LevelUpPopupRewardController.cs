@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -21,20 +22,20 @@ public class LevelUpPopupRewardController : MonoBehaviour {
 		LevelName.text = (level.Index + 1).ToString();
 		DiamondText.text = "+ " + level.Diamond;
 		KeyText.text = "+ " + level.Key;
-		DanceTree.Song[] songs = System.Linq.Enumerable.ToArray (System.Linq.Enumerable.Select(level.songs, name=> SongList.GetSong(name) ));
+		DanceTree.Song[] songs = level.songs.Select(name=> SongList.GetSong(name) ).ToArray ();
 		// The view has three song slots; extra songs are dropped and empty slots stay null, which
 		// hides them.
-		var s = new DanceTree.Song [3];
-		for (int i = 0; i < s.Length; i++) {
+		var shownSongs = new DanceTree.Song [3];
+		for (int i = 0; i < shownSongs.Length; i++) {
 			if (i < songs.Length) {
-				s [i] = songs [i];	
+				shownSongs [i] = songs [i];	
 			}
 		}
-        for (int i = 0; i < s.Length; i++)
+        for (int i = 0; i < shownSongs.Length; i++)
         {
-            Debug.Log("." + s[i]);
+            Debug.Log("." + shownSongs[i]);
         }
-		SongsView.SetValue (s);
+		SongsView.SetValue (shownSongs);
 	}
 
 	/// <summary>
