@@ -47,7 +47,7 @@ public class CircleRoundEffect : MonoBehaviour
     }
     IEnumerator DoDownScale(float target, float angel, int j)
     {
-        var ri = GetComponent<RectTransform>();
+        var rectTransform = GetComponent<RectTransform>();
         float h = 0;
         float time = 0.15f;
         float delta = 100f / 750f * target;

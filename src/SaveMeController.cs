@@ -17,7 +17,7 @@ public class SaveMeController : MonoBehaviour
 	[System.NonSerialized]
 	public System.Action OnSaveMe = () => { }, OnFail = () => { };
 
-	TweenAction gTweenAction;
+	TweenAction countdownAction;
 
 	void Awake()
 	{
@@ -43,7 +43,7 @@ public class SaveMeController : MonoBehaviour
 		{
 			No();
 		};
-		gTweenAction = tweenAction;
+		countdownAction = tweenAction;
 	}
 
 	/// <summary>
@@ -75,13 +75,13 @@ public class SaveMeController : MonoBehaviour
 		{
 			// Without enough keys the countdown pauses and the prompt hides until the key popup
 			// closes, then both resume.
-			if (gTweenAction)
+			if (countdownAction)
 			{
-				gTweenAction.Pause();
+				countdownAction.Pause();
 				gameObject.SetActive(false);
 			}
 			NotEnoughKeyPopupController.ShowPopup(()=> {
-				gTweenAction.Resume();
+				countdownAction.Resume();
 				gameObject.SetActive(true);
 			});
 		}

@@ -26,11 +26,11 @@ public class ShopController : MonoBehaviour
 
         // Sprite
         Sprite bg = GetBackgroundImage();
-        foreach (var item in BackgroundsImage)
+        foreach (var image in BackgroundsImage)
         {
             // Setting null first forces the Image to refresh even when the sprite is unchanged.
-            item.sprite = null;
-            item.sprite = bg;          
+            image.sprite = null;
+            image.sprite = bg;          
         }
 
         // Camera
