@@ -30,16 +30,16 @@ public class SubDanceController : MonoBehaviour
     {
         BeatPrefab.gameObject.SetActive(false);
         JumpPrefab.gameObject.SetActive(false);
-        TrackDanceData Beat = new TrackDanceData(track, FireAndIce, StartSpeed);
-        for(int i = 0; i < Beat.Beats.Count; i++)
+        TrackDanceData danceData = new TrackDanceData(track, FireAndIce, StartSpeed);
+        for(int i = 0; i < danceData.Beats.Count; i++)
         {
             // Every beat whose SpeedScale is not 1 is queued as a speed change in time order.
-            if (Beat.Beats[i].SpeedScale != 1)
+            if (danceData.Beats[i].SpeedScale != 1)
             {
-                speedChanges.Add(new SpeedChange() { SpeedChangeTime = Beat.Beats[i].Time, SpeedScale = Beat.Beats[i].SpeedScale });
+                speedChanges.Add(new SpeedChange() { SpeedChangeTime = danceData.Beats[i].Time, SpeedScale = danceData.Beats[i].SpeedScale });
             }
         }
-        notes =  Beat.Beats.Select((TrackDanceData.Beat note) =>{
+        notes =  danceData.Beats.Select((TrackDanceData.Beat note) =>{
             Note NewNote = new Note();
             NewNote.Info = note;
             // A length of 0 makes a point beat; any other length makes a hold.
@@ -66,7 +66,7 @@ public class SubDanceController : MonoBehaviour
         {
             notes[i].UpdatePosition();
         }
-        BeatData = Beat;
+        BeatData = danceData;
         Speed = StartSpeed;
     }
 

@@ -518,17 +518,17 @@ public class TrackController : MonoBehaviour
 			return;
 		}
 
-		var tileInfo = Tile.GetComponentInChildren<TileNumberController>();
+		var numberMarker = Tile.GetComponentInChildren<TileNumberController>();
 		var prefab = Resources.Load<TileNumberController>("Tile Number");
-		if (tileInfo == null)
+		if (numberMarker == null)
 		{
-			tileInfo = Instantiate(prefab, Tile.transform, false);
+			numberMarker = Instantiate(prefab, Tile.transform, false);
 		}
-		tileInfo.transform.localPosition = new Vector3(0, 0, 0);
-		tileInfo.transform.localScale = new Vector3(1, 1, 1);
-		tileInfo.transform.localRotation = Quaternion.Euler(0, 0, 0);
-		tileInfo.SetNumber(Tile.Index);
-		tileInfo.gameObject.SetActive(true);
+		numberMarker.transform.localPosition = new Vector3(0, 0, 0);
+		numberMarker.transform.localScale = new Vector3(1, 1, 1);
+		numberMarker.transform.localRotation = Quaternion.Euler(0, 0, 0);
+		numberMarker.SetNumber(Tile.Index);
+		numberMarker.gameObject.SetActive(true);
 	}
 	/// <summary>
 	/// Folds angles into [-180, 180]: 270 becomes -90, -270 becomes 90 and 360 becomes 0; values
