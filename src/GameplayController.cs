@@ -67,7 +67,7 @@ public class GameplayController : MonoBehaviour {
 
 			// Progress starts at the current tile's share of all tiles, so a revive from tile 30
 			// of 120 opens the bar at 0.25.
-			currentAmount = (float)PlayController.FireAndIce.Tile.Index / (float)PlayController.Track.Tiles.Length;
+			currentAmount = (float)PlayController.FireAndIce.Tile.Index / PlayController.Track.Tiles.Length;
 			TimeCountView.SetAmount(currentAmount);
 
 			ManualCameraMove.ApplyMove(PlayController,true);
@@ -105,7 +105,7 @@ public class GameplayController : MonoBehaviour {
 		playingInfo.Song.LastPlayTime = curLocalTimeMillisec;
 
 		SongName.text = playingInfo.Song.SongName;
-		SongRate.text = (int)ModePref.mode == 0 ? GameLanguage.getText("SongModeEasy") + " " + playingInfo.Song.EasyRate : GameLanguage.getText("SongModeHard") + " " + playingInfo.Song.HardRate;
+		SongRate.text = ModePref.mode == ModePref.Mode.Easy ? GameLanguage.getText("SongModeEasy") + " " + playingInfo.Song.EasyRate : GameLanguage.getText("SongModeHard") + " " + playingInfo.Song.HardRate;
 
 		InitMissTap();
 
@@ -200,7 +200,7 @@ public class GameplayController : MonoBehaviour {
 			// never ahead of the tile reached.
 			float totalAmount = 1 / totalTime;
 			PlayedTime += Time.deltaTime;
-			float tileAmount = ((float)PlayController.FireAndIce.Tile.Index / (float)PlayController.Track.Tiles.Length);
+			float tileAmount = ((float)PlayController.FireAndIce.Tile.Index / PlayController.Track.Tiles.Length);
 			currentAmount = Mathf.Min(currentAmount + totalAmount * Time.deltaTime,tileAmount);
 			TimeCountView.SetAmount(currentAmount);
 		}
