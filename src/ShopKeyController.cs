@@ -71,7 +71,7 @@ public class ShopKeyController : ShopContentChild
             StartCoroutine(FuncGO.delayCoroutineRealtime(() =>
             {
                 Items[_i].Hide();
-            }, 0.1f * i));
+            }, showPeriod * i));
         }
         // Deactivation waits showPeriod per card plus 0.6 s for the last outro to finish.
         StartCoroutine(FuncGO.delayCoroutineRealtime(() =>
