@@ -198,10 +198,10 @@ public class GameplayController : MonoBehaviour {
 			float totalTime = PlayController.Track.Tiles[PlayController.Track.Tiles.Length - 1].FootprintTime;
 			// The bar advances at the rate that fills it by the last tile's footprint time, but
 			// never ahead of the tile reached.
-			float totalAmount = 1 / totalTime;
+			float amountPerSecond = 1 / totalTime;
 			PlayedTime += Time.deltaTime;
 			float tileAmount = ((float)PlayController.FireAndIce.Tile.Index / PlayController.Track.Tiles.Length);
-			currentAmount = Mathf.Min(currentAmount + totalAmount * Time.deltaTime,tileAmount);
+			currentAmount = Mathf.Min(currentAmount + amountPerSecond * Time.deltaTime,tileAmount);
 			TimeCountView.SetAmount(currentAmount);
 		}
 	}
@@ -237,7 +237,7 @@ public class GameplayController : MonoBehaviour {
 
 		// No revive is offered with a zero score or once every SaveMe view has been used; the
 		// count of revives used picks the next view.
-		SaveMeController SaveMe = (ScoreCount.Score <= 0) ? null : (playingInfo.SaveMeCount >= this.SaveMe.Count) ? null : this.SaveMe[playingInfo.SaveMeCount];
+		SaveMeController saveMeView = (ScoreCount.Score <= 0) ? null : (playingInfo.SaveMeCount >= this.SaveMe.Count) ? null : this.SaveMe[playingInfo.SaveMeCount];
 
 		StartCoroutine(FuncGO.delayCoroutineRealtime(() => {
 			bool haveCheckPoint = false;
@@ -249,10 +249,10 @@ public class GameplayController : MonoBehaviour {
 					break;
 				}
 			}
-			if(SaveMe != null && haveCheckPoint){
+			if(saveMeView != null && haveCheckPoint){
 				bool SaveMeFinish = false;
 				//Use SaveMeView
-				SaveMe.Show(() => {
+				saveMeView.Show(() => {
 					// SaveMeFinish makes sure that only the first of the accept and decline
 					// callbacks acts.
 					if(SaveMeFinish)	return;
