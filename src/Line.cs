@@ -17,14 +17,14 @@ public class Line : MonoBehaviour
     public void Init(Color color, float opacity, float sizeX, int index)
     {
         this.index = index;
-        var _color = new Color(color.r, color.g, color.b, opacity);
+        var tintColor = new Color(color.r, color.g, color.b, opacity);
         foreach (MeshRenderer r in GetComponentsInChildren<MeshRenderer>(true))
         {
-            r.material.SetColor("_TintColor", _color);
+            r.material.SetColor("_TintColor", tintColor);
         }
         foreach (SpriteRenderer s in GetComponentsInChildren<SpriteRenderer>(true))
         {
-            s.color = _color;
+            s.color = tintColor;
         }
 
         // This multiplies the current X scale, so calling Init again compounds sizeX.

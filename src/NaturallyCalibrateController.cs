@@ -66,8 +66,8 @@ public class NaturallyCalibrateController : MonoBehaviour {
 			{
                 if (PlayController.Track.ImmortalStart > 0 && PlayController.Track.Seek <= 0)
                 {
-                    int Idx = PlayController.Track.Seek + PlayController.Track.ImmortalStart;
-                    PlayController.Track.Tiles[Idx].Event.OnFootPrint.AddListener(delegate
+                    int ImmortalFootPrintIndex = PlayController.Track.Seek + PlayController.Track.ImmortalStart;
+                    PlayController.Track.Tiles[ImmortalFootPrintIndex].Event.OnFootPrint.AddListener(delegate
                     {
                         float CycleDuration = PlayController.Track.CycleDuration;
                         // Wraps into [-C/2, C/2). With a cycle of 0.5 and 1.3 elapsed: 1.3 % 0.5 =

@@ -37,13 +37,13 @@ public class PrepairAnimation : MonoBehaviour
     public static PrepairAnimation AnimatePrepair(TileController Tile, float Duration){
         // Parented under the tile's "View" child with its local transform reset so it sits centred
         // on the tile.
-        PrepairAnimation obj = Instantiate(Resources.Load<PrepairAnimation>("Tile Prepair Animation"), Tile.transform.Find("View"), false);
-        obj.Duration = Duration;
-        obj.transform.localScale = new Vector3 (1,1,1);
-        obj.transform.localPosition = new Vector3(0,0,0);
+        PrepairAnimation prepairAnimation = Instantiate(Resources.Load<PrepairAnimation>("Tile Prepair Animation"), Tile.transform.Find("View"), false);
+        prepairAnimation.Duration = Duration;
+        prepairAnimation.transform.localScale = new Vector3 (1,1,1);
+        prepairAnimation.transform.localPosition = new Vector3(0,0,0);
         
-        obj.transform.localRotation = Quaternion.Euler(0,0,0);
-        return obj;
+        prepairAnimation.transform.localRotation = Quaternion.Euler(0,0,0);
+        return prepairAnimation;
     }
     
 }

@@ -17,10 +17,10 @@ public class UserLevelViewController : MonoBehaviour {
     public void UpdateView(){
 		UserLevelList.Level lvl = UserLevelList.GetLevel ();
 		// Progress within the current level; the cast to int assumes this difference fits an int.
-		int EXP = (int)(UserLevelList.EXP.value - lvl.TotalStartEXP);
+		int levelEXP = (int)(UserLevelList.EXP.value - lvl.TotalStartEXP);
 		LevelName.text = ( lvl.Index+1).ToString();
         // The last level has ToNextEXP 0, so its ring is shown full instead of dividing by zero.
-        CircleTop.fillAmount = lvl.ToNextEXP == 0 ? 1 : Mathf.Clamp((float)EXP / lvl.ToNextEXP, 0, 1);
+        CircleTop.fillAmount = lvl.ToNextEXP == 0 ? 1 : Mathf.Clamp((float)levelEXP / lvl.ToNextEXP, 0, 1);
 		// The bottom ring fills the part the top ring leaves.
 		CircleBottom.fillAmount = 1 - CircleTop.fillAmount;
 	}
