@@ -49,7 +49,7 @@ public static class UserLevelList{
             {
                 // Order matters: each row's EXP is the step from the row before, and Index comes
                 // from the position.
-                var Levels = new Level[]
+                _Levels = new Level[]
                 {
                     new Level
                     {
@@ -251,7 +251,6 @@ public static class UserLevelList{
 
                     },
                 };
-                _Levels = Levels;
                 long total =0;
                 // TotalStartEXP is the running sum of EXP up to and including this row. For
                 // example row 1 starts at 0 + 300 = 300 and ends at 300 + 375 = 675.
