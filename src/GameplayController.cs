@@ -77,7 +77,7 @@ public class GameplayController : MonoBehaviour {
 			}
 		};
 
-		PlayController.Init2(playingInfo.Seek);
+		PlayController.InitLevel(playingInfo.Seek);
 
 		// A fresh run waits for FireAndIce to prepare before Init; a checkpoint resume initialises
 		// at once.

@@ -112,7 +112,7 @@ public class StartCountController : NumberCountViewChild
 
             // Zero shows count slot 4, the last frame of the countdown art, and marks the count as
             // done.
-            Number.Show2(4);
+            Number.ShowCount(4);
             for (int i = 0; i < Number.count.Length; i++)
             {
                 Number.count[i].transform.position = new Vector3(xNewCountPos, yNewCountPos, Number.count[i].transform.position.z);
@@ -128,7 +128,7 @@ public class StartCountController : NumberCountViewChild
         else if (value <= 3)
         {
             Number = Instantiate(NumberPrefab, transform, false);
-            Number.Show2(value);
+            Number.ShowCount(value);
             for (int i = 0; i < Number.count.Length; i++)
             {
                 Number.count[i].transform.position = new Vector3(xNewCountPos, yNewCountPos, Number.count[i].transform.position.z);

@@ -23,7 +23,7 @@ public class StartCountNumberController : MonoBehaviour
     /// value is 1-based: 1 maps to count[0]. It must fall between 1 and count.Length, or indexing
     /// throws.
     /// </summary>
-    public void Show2(int value)
+    public void ShowCount(int value)
     {
         gameObject.SetActive(true);
         Anim.SetBool("show", true);

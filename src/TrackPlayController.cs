@@ -79,7 +79,7 @@ public class TrackPlayController : MonoBehaviour {
     /// loading, overscroll failure or completion. Seek must be a valid tile index because
     /// Tiles[Seek] is read before Track is null-checked in the tutorial branch.
     /// </summary>
-    public void Init2(int Seek) {
+    public void InitLevel(int Seek) {
         
         this.LevelInitializer.Init();
 
